@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening.Plugins.Core.PathCore;
 /// <summary>
 /// Banner carousel whose Init is triggered from an OnGUI button at (0, 200).
 /// </summary>

@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DG.Tweening;
-using DTUIWIDGET;
 using LitJson;
 using UnityEngine.Networking;
 

@@ -1,4 +1,3 @@
-using MySocket;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -229,7 +229,7 @@ public class CreateChatInfo : MonoBehaviour
             ChatSceneManager.GetSingleton().m_ChatRoomPanel.gameObject,
             GameObject.Find("Canvas/ScnenFollow")
    
-        },m_UserRoomID);
+        },m_UserRoomID, 0);
     }
 
     //频率刷新

@@ -1,4 +1,3 @@
-using MySocket.Transmit;
 using System;
 using System.Collections;
 using System.Collections.Generic;

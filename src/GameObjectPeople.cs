@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using MySocket;
 /// <summary>
 /// One member avatar: the name, the head image and a follow button whose sprite reflects the follow
 /// state.

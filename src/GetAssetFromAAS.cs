@@ -80,7 +80,7 @@ public static class GetAssetFromAAS
     /// <param name="key"></param>
     /// <param name="callback"></param>
     /// <returns></returns>
-    public static IEnumerator DownloadObj(string key, System.Action callback, System.Action<float> percentCallback, System.Action failCallback = null)
+    public static IEnumerator DownloadObj(string key, System.Action callback, System.Action<float> percentCallback = null, System.Action failCallback = null)
     {
         // Polled every frame rather than awaited, so progress can be reported as it happens.
         AsyncOperationHandle handle = Addressables.DownloadDependenciesAsync(key);

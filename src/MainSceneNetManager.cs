@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using MySocket;
-using MySocket.SimpleJSON;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

@@ -1,16 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// One named entry read from JSON: the point or animation name and its two animation names.
-/// </summary>
-public struct SpecialPointAndSceneAnimData
-{
-     public string name;
-     public string stopAnim;
-     public string anim;
-}
-
 public class Map : MonoBehaviour
 {
 	public string mapName;
@@ -198,11 +188,4 @@ public class Map : MonoBehaviour
 			}
 		}
 	}
-}
-
-public enum PosType
-{
-	Map,
-	Outdoor,
-	Landmark
 }

@@ -386,7 +386,7 @@ public class PersonalCenter : MonoBehaviour
             LoadHeadImage(head);
             head = null;
         }
-        Hashtable result = TinyJSON.jsonDecode(obj.ToString()) as Hashtable;
+        Hashtable result = MiniJSON.jsonDecode(obj.ToString()) as Hashtable;
         Debug.Log(result.ToString());
         if ((bool)result["success"])
         {

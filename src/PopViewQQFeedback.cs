@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MySocket;
 
 /// <summary>
 /// Feedback panel that lists contact groups. Each row copies its number and calls back here to show

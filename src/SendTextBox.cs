@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Telberen.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using DG.Tweening.Core;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 public class UIContentClamper : MonoBehaviour
 {

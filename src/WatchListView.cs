@@ -1,4 +1,3 @@
-using MySocket.Transmit;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
