@@ -19,9 +19,26 @@ public static class Game
         Player.DataPath = Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Player.DataPath);
         StaticData.quitRoom = 0;
+        StaticData.token = StaticData.userId = null;
         Scenes.Register("127.0.0.1", Server.TcpPort, Server.HttpBase);
         if (start) Player.Start();
         return Server;
+    }
+
+    public const string View = "Canvas/MainUI/ViewPanel/";
+
+    // The user's way in: guide, phone number, SMS code. A seeded number (data.json) lands on home.
+    public static void Login(string phone = "13900000001")
+    {
+        Until(() => Shown(View + "GuidePanel"));
+        Player.Tap(View + "GuidePanel/BtnJoin");
+        Player.Type(View + "LoginView/NumberPanel/InputField", phone);
+        Player.Tap(View + "LoginView/NumberPanel/UserAgreement/Explain/Toggle");
+        Player.Tap(View + "LoginView/NumberPanel/BtnNext");
+        Until(() => Server.LastSmsCode(phone) != null);
+        Player.Type(View + "LoginView/VerificationPanel/InputField", Server.LastSmsCode(phone));
+        Player.Tap(View + "LoginView/VerificationPanel/BtnNext");
+        Until(() => StaticData.token != null && PlayerPrefs.GetString("token") == StaticData.token);
     }
 
     public static GameObject Find(string path) => Player.Find(path);
