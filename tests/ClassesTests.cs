@@ -45,8 +45,8 @@ public class ClassesTests
         writer.WriteLine("{\"route\":\"room/sendVoice\",\"success\":true,\"code\":200,\"message\":\"ok\",\"result\":{}}");
         writer.WriteLine("{\"route\":\"<chatMsgPush>\",\"success\":true,\"result\":{\"type\":2},\"byteData\":\"" + Convert.ToBase64String(new byte[] { 9, 8, 7 }) + "\"}");
         Thread.Sleep(200);
-        Assert.Null(reply);
-        Player.Step();
+        Assert.Null(reply); // nothing runs on the reading thread
+        Game.Until(() => reply != null && push != null);
         Assert.Equal(Environment.CurrentManagedThreadId, thread);
         Assert.Null(first);
         Assert.Equal(true, reply["success"]);
