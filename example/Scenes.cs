@@ -6,6 +6,9 @@ public static class Scenes
 {
     public static void Register(string host, int port, string http)
     {
+        // The action clips (the server's "actions") end with the animation event AnimEnd.
+        foreach (string clip in new[] { "anim_wave", "anim_dance", "anim_hug_a", "anim_hug_b", "anim_highfive_a", "anim_highfive_b" })
+            Player.AnimationEvents[clip] = (2f, "AnimEnd");
         Player.RegisterScene("Main", () =>
         {
             var canvas = new GameObject("Canvas");
@@ -29,12 +32,14 @@ public static class Scenes
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<ChatSceneNetManager>();
             canvas.AddComponent<ChatSceneManager>();
-            new GameObject("UINetReconnect").transform.SetParent(canvas.transform, false);
+            var overlay = new GameObject("UINetReconnect");
+            overlay.transform.SetParent(canvas.transform, false);
+            overlay.transform.GetChild(0).gameObject.SetActive(false); // the reconnect overlay starts hidden
             new GameObject("MapManage").AddComponent<MapManage>();
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
-            camera.AddComponent<TouchCameraCtrl>();
+            camera.AddComponent<TouchCameraCtrl>().target = null; // no orbit target in the scene: the script makes one
             canvas.transform.Find("ChatRoomPanel/content/InputField").gameObject.AddComponent<SendTextBox>();
             Toggles(canvas.transform.Find("ChatRoomPanel/ActionSelect/SelectPanel/Toggles"), "All", "One", "Two");
         });

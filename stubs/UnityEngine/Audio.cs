@@ -1,5 +1,5 @@
 // Engine stand-in: UnityEngine's AudioClip (real sample buffers), AudioSource (plays over game time), Microphone (records
-// silence), Animator/Animation/RuntimeAnimatorController (state only); no Unity code.
+// silence), Animator/Animation/RuntimeAnimatorController (state; a clip's end event as the host declares it); no Unity code.
 using System;
 using System.Collections.Generic;
 
@@ -71,8 +71,18 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        RuntimeAnimatorController controller;
+        float played;
+        public RuntimeAnimatorController runtimeAnimatorController { get => controller; set { controller = value; played = 0; } }
         public bool applyRootMotion { get; set; }
+
+        // Plays while enabled; a clip with an end event (Player.AnimationEvents) sends it once to the object's scripts.
+        void Update()
+        {
+            if (controller == null || !Player.AnimationEvents.TryGetValue(controller.name, out var e) || played >= e.length) return;
+            if ((played += Time.deltaTime) < e.length) return;
+            foreach (Component c in gameObject.components.ToArray()) if (c is MonoBehaviour b) Engine.Send(b, e.function);
+        }
     }
 
     public class Animation : Behaviour

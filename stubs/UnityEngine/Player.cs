@@ -15,6 +15,8 @@ namespace UnityEngine
         public static string PickedFile { get; set; }
         public static string DataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-player", "persistent");
         public static Action<string> Log { get; set; } = Console.WriteLine;
+        // Animation clips that end with an animation event: controller key -> (length in seconds, function); others loop.
+        public static Dictionary<string, (float length, string function)> AnimationEvents { get; } = new Dictionary<string, (float, string)>();
         static InputField lastTyped;
 
         public static void RegisterScene(string name, Action build) => Engine.registry.Add((name, build));
@@ -40,6 +42,7 @@ namespace UnityEngine
             GUIUtility.systemCopyBuffer = "";
             PickedFile = null;
             lastTyped = null;
+            AnimationEvents.Clear();
         }
 
         public static void Step(int frames = 1)
