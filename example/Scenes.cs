@@ -28,8 +28,10 @@ public static class Scenes
         {
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<ChatSceneNetManager>();
+            var reconnect = new GameObject("UINetReconnect").transform;
+            reconnect.SetParent(canvas.transform, false);
+            reconnect.GetChild(0).gameObject.SetActive(false); // its overlay, hidden until the connection drops
             canvas.AddComponent<ChatSceneManager>();
-            new GameObject("UINetReconnect").transform.SetParent(canvas.transform, false);
             new GameObject("MapManage").AddComponent<MapManage>();
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
