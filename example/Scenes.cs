@@ -37,10 +37,10 @@ public static class Scenes
         {
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<ChatSceneNetManager>();
+            var reconnect = new GameObject("UINetReconnect").transform;
+            reconnect.SetParent(canvas.transform, false);
+            reconnect.GetChild(0).gameObject.SetActive(false); // its overlay, hidden until the connection drops
             canvas.AddComponent<ChatSceneManager>();
-            var overlay = new GameObject("UINetReconnect");
-            overlay.transform.SetParent(canvas.transform, false);
-            overlay.transform.GetChild(0).gameObject.SetActive(false); // the reconnect overlay starts hidden
             new GameObject("MapManage").AddComponent<MapManage>();
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
