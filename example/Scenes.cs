@@ -26,6 +26,8 @@ public static class Scenes
             // The agreement and policy pages are hidden in the scene; only their ShowPanel opens them.
             canvas.transform.Find("MainUI/ViewPanel/PopViewUserAgreement").gameObject.SetActive(false);
             canvas.transform.Find("MainUI/ViewPanel/PopViewPrivacyPolicy").gameObject.SetActive(false);
+            // The guide is saved hidden: MainSceneManager.Init shows it only on a plain start (quitRoom 0).
+            canvas.transform.Find("MainUI/ViewPanel/GuidePanel").gameObject.SetActive(false);
         });
         Player.RegisterScene("ChatScene", () =>
         {
