@@ -21,7 +21,6 @@ public static class Game
         StaticData.quitRoom = 0;
         NetReconnect.IsLogin = false; // a static: a login of an earlier boot would log in again on connect
         StaticData.token = StaticData.userId = null;
-        NetReconnect.IsLogin = false; // a static: a new launch starts logged out
         Scenes.Register("127.0.0.1", Server.TcpPort, Server.HttpBase);
         if (start) Player.Start();
         return Server;
