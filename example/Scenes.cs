@@ -23,6 +23,9 @@ public static class Scenes
             new GameObject("SexObject").AddComponent<SexModel>();
             new GameObject("ChatSceneModelNode");
             Toggles(canvas.transform.Find("MainUI/ViewPanel/HomeView/HomeBorder/BottomBox"), "Home", "Adorn", "My");
+            // The head-picture sheet and camera panel are hidden in the scene until the personal centre opens them.
+            foreach (string panel in new[] { "SelectPanel", "CameraPanel" })
+                canvas.transform.Find("MainUI/ViewPanel/HomeView/" + panel).gameObject.SetActive(false);
         });
         Player.RegisterScene("ChatScene", () =>
         {

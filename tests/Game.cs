@@ -19,6 +19,7 @@ public static class Game
         Player.DataPath = Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Player.DataPath);
         StaticData.quitRoom = 0;
+        NetReconnect.IsLogin = false;
         StaticData.token = StaticData.userId = null;
         Scenes.Register("127.0.0.1", Server.TcpPort, Server.HttpBase);
         if (start) Player.Start();
