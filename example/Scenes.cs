@@ -29,11 +29,9 @@ public static class Scenes
             new GameObject("SexObject").AddComponent<SexModel>();
             new GameObject("ChatSceneModelNode");
             Toggles(canvas.transform.Find("MainUI/ViewPanel/HomeView/HomeBorder/BottomBox"), "Home", "Adorn", "My");
-            // The agreement and policy pages are hidden in the scene; only their ShowPanel opens them.
-            canvas.transform.Find("MainUI/ViewPanel/PopViewUserAgreement").gameObject.SetActive(false);
-            canvas.transform.Find("MainUI/ViewPanel/PopViewPrivacyPolicy").gameObject.SetActive(false);
-            // The guide is saved hidden: MainSceneManager.Init shows it only on a plain start (quitRoom 0).
-            canvas.transform.Find("MainUI/ViewPanel/GuidePanel").gameObject.SetActive(false);
+            // Panels the scene holds hidden until the scripts open them (MainSceneManager.Init shows the guide on a plain start).
+            foreach (string panel in new[] { "PopViewUserAgreement", "PopViewPrivacyPolicy", "GuidePanel", "HomeView/SelectPanel", "HomeView/CameraPanel" })
+                canvas.transform.Find("MainUI/ViewPanel/" + panel).gameObject.SetActive(false);
         });
         Player.RegisterScene("ChatScene", () =>
         {
