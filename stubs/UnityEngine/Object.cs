@@ -70,7 +70,7 @@ namespace UnityEngine
             foreach (var kv in map)
                 if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
             Transform t = clone.transform, st = srcGo.transform;
-            if (parent != null) t.SetParentRaw(parent, false);
+            if (parent != null) { t.SetParentRaw(parent, false); parent.scripted = true; }
             else
             {
                 t.localPosition = st.position;

@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
+        internal bool scripted; // a script has put children here: GetChild past the end throws, as in Unity
         Vector3 lp, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
         Vector3? eulerHint;
@@ -69,6 +70,7 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             SetParentRaw(p, worldPositionStays);
+            if (p != null) p.scripted = true;
             Engine.Refresh(gameObject);
         }
 
@@ -119,7 +121,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (index < 0) throw new UnityException("Transform child out of bounds");
+            if (index < 0 || scripted && index >= children.Count) throw new UnityException("Transform child out of bounds");
             while (children.Count <= index)
             {
                 var go = new GameObject("GameObject", true);

@@ -1,0 +1,142 @@
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RoomTests
+{
+    const string Panel = "Canvas/ChatRoomPanel/";
+    const string Input = Panel + "content/InputField/";
+    const string Rows = Panel + "content/ShowTextField/Viewport/Content";
+
+    // Lily (room 2) logs in and taps room 1, where 小美 (900001) and 阿杰 (900002) sit; steps until the map is open
+    // with their three avatars.
+    static void Enter()
+    {
+        Game.Boot();
+        Game.Login("13900000003");
+        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
+        Game.Until(() => Game.Shown(row) && Game.Text(row + "/Title") == "星空咖啡馆");
+        Player.Tap(row);
+        Game.Until(() => MapManage.GetInstance()?.m_NowMap != null && MapManage.GetInstance().m_CharacterManage.GetAllPlayer().Length == 3);
+    }
+
+    static Transform Row(int i) => Game.Find(Rows).transform.GetChild(i);
+    static int RowCount => Game.Find(Rows).transform.childCount;
+    // A lookup that makes nothing (Transform.Find makes what it misses).
+    static Transform Child(Transform t, string name) => t.Cast<Transform>().FirstOrDefault(c => c.name == name);
+
+    [Fact]
+    public void J25_JoinOpensMapWithPointsAvatarsNameTagsAndFollowingHead()
+    {
+        Enter();
+        Assert.Equal("1", StaticData.chatRoomId);
+        Assert.False(Game.Shown(Panel + "BoxTop/ProgressBar"));
+        Assert.Equal(1f, Game.Find(Panel + "BoxTop/ProgressBar/Image").GetComponent<Image>().fillAmount);
+        Assert.Equal(6, Game.Find("Map/AllPos").transform.childCount);
+        var avatars = MapManage.GetInstance().m_CharacterManage.GetAllPlayer();
+        Assert.Equal(new[] { "小美", "阿杰", "Lily" }, avatars.Select(a => a.transform.Find("Armature/Hips/CharactrtUICanvas(Clone)/TxtNick").GetComponent<Text>().text));
+        Assert.All(avatars, a => Assert.Equal("AllPos", a.transform.parent.parent.name));
+        Game.Until(() => Game.Shown("Canvas/ScnenFollow/PlayerIconFollow/Player"));
+        Assert.Null(Game.Find("Canvas/BG"));
+        Game.Until(() => ChatSceneManager.GetSingleton().bg.texture != null);
+    }
+
+    [Fact]
+    public void J26_DetailsShowRoomBannersThatTurnAndMemberHeadsThatOpenProfiles()
+    {
+        Enter();
+        const string Details = "Canvas/ChatRoomDetailsPanel/", Banners = Details + "BottomDetails/ScrollView/Content";
+        Player.Tap(Panel + "BoxTop/BtnMore");
+        Game.Until(() => Game.Text(Details + "BottomDetails/RoomNumberCount") == "3" && Game.Find(Details + "ImgBG").GetComponent<RawImage>().texture != null
+            && Game.Find(Banners)?.transform.childCount == 3 && Game.Find(Banners).transform.GetChild(2).Find("RawImage").GetComponent<RawImage>().texture != null);
+        Assert.Equal("星空咖啡馆", Game.Text(Details + "BottomDetails/ChatRoomName"));
+        Assert.Equal("来喝杯咖啡，聊聊今天的故事吧", Game.Text(Details + "BottomDetails/IntroductionContent"));
+        Assert.Equal("3", Game.Text(Details + "BottomDetails/RoomNumberCount"));
+        Assert.Equal("星空咖啡馆", Game.Text(Panel + "BoxTop/Title"));
+        var content = Game.Find(Banners).GetComponent<RectTransform>();
+        Vector2 start = content.anchoredPosition;
+        Player.Wait(3.6f);
+        Assert.NotEqual(start, content.anchoredPosition);
+        Transform heads = Game.Find(Details + "BottomDetails/HeadPanel/View/PeopleInformation").transform;
+        Assert.Equal(new[] { "小美", "阿杰", "Lily" }, Enumerable.Range(0, 3).Select(i => heads.GetChild(i).Find("TxtName").GetComponent<Text>().text));
+        Player.Tap(Details + "BottomDetails/HeadPanel/View/PeopleInformation/1/ImgHead");
+        Game.Until(() => Game.Find("ChatSceneModelNode/Knight(Clone)") != null);
+        Assert.True(Game.Shown("Canvas/UserDisplayView"));
+        Assert.False(Game.Shown("Canvas/ChatRoomDetailsPanel"));
+    }
+
+    [Fact]
+    public void J27_TextFromSendOrDoneMakesMirroredOwnRowsAndAFadingBubble()
+    {
+        Enter();
+        Player.Type(Input + "InputField", "你好");
+        Player.Tap(Input + "send");
+        Game.Until(() => RowCount == 1);
+        Player.Type(Input + "InputField", "大家好");
+        Player.Done();
+        Game.Until(() => RowCount == 2);
+        Assert.Equal(new[] { "你好", "大家好" }, new[] { 0, 1 }.Select(i => Row(i).Find("TextAndBG/Text").GetComponent<Text>().text));
+        Assert.Equal(-1, Row(1).localScale.x);
+        Assert.Equal("", Game.Find(Input + "InputField").GetComponent<InputField>().text);
+        Game.Until(() => Row(1).GetComponent<CreateChatInfo>().pic.texture != null);
+        Transform tag = MapManage.GetInstance().m_CharacterManage.GetPlayerofIndex(StaticData.userId).transform.Find("Armature/Hips/CharactrtUICanvas(Clone)");
+        Game.Until(() => Child(tag, "TalkInfo3D(Clone)")?.Find("TextAndBG/Text").GetComponent<Text>().text == "大家好");
+        var bubble = Child(tag, "TalkInfo3D(Clone)").GetComponent<CanvasGroup>();
+        Player.Wait(3.5f);
+        Assert.InRange(bubble.alpha, 0.1f, 0.9f);
+        Game.Until(() => Child(tag, "TalkInfo3D(Clone)") == null);
+    }
+
+    [Fact]
+    public void J28_HoldingTheVoiceButtonSendsAVoiceRowThatPlays()
+    {
+        Enter();
+        Player.Hold(Input + "TogVoice/BtnVoice", 2.5f);
+        Game.Until(() => RowCount == 1);
+        Assert.Equal("2''", Row(0).GetComponent<CreateChatInfo>().voiceText.text);
+        Player.Tap(Rows + "/0/TextAndBG/TextBG");
+        Assert.True(Row(0).GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Theory]
+    [InlineData(0.5f, 0, "正在录音:0 S")]
+    [InlineData(40f, 1, "正在录音:30 S")]
+    public void Voice_RecordsAtLeastOneAndAtMostThirtySeconds(float seconds, int rows, string shown)
+    {
+        Enter();
+        Player.Hold(Input + "TogVoice/BtnVoice", seconds);
+        Assert.Equal(shown, Game.Text(Input + "InputField/Image/Text"));
+        Assert.False(Game.Shown(Input + "InputField/Image"));
+        Player.Wait(1);
+        Assert.Equal(rows, RowCount);
+    }
+
+    [Fact]
+    public void J29_LongPressOnOwnRowRecallsItInPlace()
+    {
+        Enter();
+        Player.Type(Input + "InputField", "说错了");
+        Player.Tap(Input + "send");
+        Game.Until(() => RowCount == 1);
+        Game.Server.Command("as 900001 room/sendMsg [\"后面\"]");
+        Game.Until(() => RowCount == 2);
+        Player.Hold(Rows + "/0/TextAndBG/TextBG", 2);
+        Assert.Equal("确定撤回选中的消息？", Game.Text("Canvas/PopViewConfirm/Txt"));
+        Player.Tap("Canvas/PopViewConfirm/BtnSure");
+        Game.Until(() => Row(0).name == "WithDrawMessage(Clone)");
+        Assert.Equal("Lily 撤回了一条消息", Row(0).Find("Text").GetComponent<Text>().text);
+        Assert.Equal(2, RowCount);
+    }
+
+    [Fact]
+    public void J30_SystemMessageMakesASystemRow()
+    {
+        Enter();
+        Game.Server.Command("system 1 欢迎光临");
+        Game.Until(() => RowCount == 1);
+        Assert.Equal("系统消息 欢迎光临", Row(0).Find("Text").GetComponent<Text>().text);
+    }
+}
