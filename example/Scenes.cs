@@ -26,7 +26,8 @@ public static class Scenes
             new GameObject("SexObject").AddComponent<SexModel>();
             new GameObject("ChatSceneModelNode");
             Toggles(canvas.transform.Find("MainUI/ViewPanel/HomeView/HomeBorder/BottomBox"), "Home", "Adorn", "My");
-            // The agreement and policy pages are hidden in the scene; only their ShowPanel opens them.
+            // The agreement and policy pages and the guide are hidden in the scene; only their ShowPanel/ShowView opens them.
+            canvas.transform.Find("MainUI/ViewPanel/GuidePanel").gameObject.SetActive(false);
             canvas.transform.Find("MainUI/ViewPanel/PopViewUserAgreement").gameObject.SetActive(false);
             canvas.transform.Find("MainUI/ViewPanel/PopViewPrivacyPolicy").gameObject.SetActive(false);
         });

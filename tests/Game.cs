@@ -20,6 +20,7 @@ public static class Game
         Directory.CreateDirectory(Player.DataPath);
         StaticData.quitRoom = 0;
         StaticData.token = StaticData.userId = null;
+        NetReconnect.IsLogin = false;
         Scenes.Register("127.0.0.1", Server.TcpPort, Server.HttpBase);
         if (start) Player.Start();
         return Server;

@@ -23,6 +23,16 @@ public class RoomTests
         Game.Until(() => MapManage.GetInstance()?.m_NowMap != null && MapManage.GetInstance().m_CharacterManage.GetAllPlayer().Length == 3);
     }
 
+    // 阿杰 (900002, seeded in room 1) on a wire client of his own.
+    static StreamWriter Other()
+    {
+        var w = new StreamWriter(new TcpClient("127.0.0.1", Game.Server.TcpPort).GetStream()) { AutoFlush = true, NewLine = "\n" };
+        w.WriteLine("{\"route\":\"login/phoneCode\",\"args\":[\"13900000002\",0]}");
+        Game.Until(() => Game.Server.LastSmsCode("13900000002") != null);
+        w.WriteLine("{\"route\":\"login/login\",\"args\":[\"13900000002\",\"" + Game.Server.LastSmsCode("13900000002") + "\"]}");
+        return w;
+    }
+
     static Transform Row(int i) => Game.Find(Rows).transform.GetChild(i);
     static int RowCount => Game.Find(Rows).transform.childCount;
     // A lookup that makes nothing (Transform.Find makes what it misses).
@@ -81,11 +91,11 @@ public class RoomTests
         Assert.Equal(new[] { "你好", "大家好" }, new[] { 0, 1 }.Select(i => Row(i).Find("TextAndBG/Text").GetComponent<Text>().text));
         Assert.Equal(-1, Row(1).localScale.x);
         Assert.Equal("", Game.Find(Input + "InputField").GetComponent<InputField>().text);
-        Game.Until(() => Row(1).GetComponent<CreateChatInfo>().pic.texture != null);
         Transform tag = MapManage.GetInstance().m_CharacterManage.GetPlayerofIndex(StaticData.userId).transform.Find("Armature/Hips/CharactrtUICanvas(Clone)");
         Game.Until(() => Child(tag, "TalkInfo3D(Clone)")?.Find("TextAndBG/Text").GetComponent<Text>().text == "大家好");
         var bubble = Child(tag, "TalkInfo3D(Clone)").GetComponent<CanvasGroup>();
         Player.Wait(3.5f);
+        Assert.NotNull(Row(1).GetComponent<CreateChatInfo>().pic.texture);
         Assert.InRange(bubble.alpha, 0.1f, 0.9f);
         Game.Until(() => Child(tag, "TalkInfo3D(Clone)") == null);
     }
@@ -138,5 +148,68 @@ public class RoomTests
         Game.Server.Command("system 1 欢迎光临");
         Game.Until(() => RowCount == 1);
         Assert.Equal("系统消息 欢迎光临", Row(0).Find("Text").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void ChatPushes_AreRoutedByMsgType()
+    {
+        Enter();
+        var other = Other();
+        other.WriteLine("{\"route\":\"room/sendMsg\",\"args\":[\"嗨\"]}");
+        Game.Until(() => RowCount == 1);
+        other.WriteLine("{\"route\":\"room/sendVoice\",\"args\":[],\"data\":\"" + System.Convert.ToBase64String(new byte[48000]) + "\"}");
+        Game.Until(() => RowCount == 2);
+        Game.Server.Command("system 1 停电");
+        Game.Until(() => RowCount == 3);
+        Assert.Equal(new[] { "TalkInfo(Clone)", "VoiceInfo(Clone)", "WithDrawMessage(Clone)" }, new[] { 0, 1, 2 }.Select(i => Row(i).name));
+        Assert.Equal("嗨", Row(0).Find("TextAndBG/Text").GetComponent<Text>().text);
+        Assert.Equal("3''", Row(1).GetComponent<CreateChatInfo>().voiceText.text);
+        Assert.Equal("系统消息 停电", Row(2).Find("Text").GetComponent<Text>().text);
+        Assert.All(new[] { 0, 1 }, i =>
+        {
+            Assert.Equal(1, Row(i).localScale.x);
+            Assert.Equal("900002", Row(i).GetComponent<CreateChatInfo>().m_UserRoomID);
+            Player.Hold(Rows + "/" + i + "/TextAndBG/TextBG", 2);
+            Assert.False(Game.Shown("Canvas/PopViewConfirm"));
+        });
+    }
+
+    [Fact]
+    public void ChatList_KeepsTheLatest100MessagesButEverySystemRow()
+    {
+        Enter();
+        Game.Server.Command("system 1 开场");
+        for (int i = 0; i < 101; i++) Game.Server.Command("as 900001 room/sendMsg [\"m" + i + "\"]");
+        Game.Until(() => RowCount == 101 && Row(100).Find("TextAndBG/Text").GetComponent<Text>().text == "m100");
+        Player.Step();
+        Assert.Equal(101, RowCount);
+        Assert.Equal("WithDrawMessage(Clone)", Row(0).name);
+        Assert.Equal("m1", Row(1).Find("TextAndBG/Text").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void Recall_ReplacesOnlyTheRowWithThatMsgId()
+    {
+        Enter();
+        foreach (string text in new[] { "一", "二", "三" }) Game.Server.Command("as 900001 room/sendMsg [\"" + text + "\"]");
+        Game.Until(() => RowCount == 3);
+        Game.Server.Command("as 900001 room/withdrawMsg [\"" + Row(1).GetComponent<CreateChatInfo>().messageId + "\"]");
+        Game.Until(() => Row(1).name == "WithDrawMessage(Clone)");
+        Assert.Equal("小美 撤回了一条消息", Row(1).Find("Text").GetComponent<Text>().text);
+        Assert.Equal(new[] { "一", "三" }, new[] { 0, 2 }.Select(i => Row(i).Find("TextAndBG/Text").GetComponent<Text>().text));
+    }
+
+    [Fact]
+    public void J25_FailedJoinGoesBackHome()
+    {
+        Game.Boot();
+        Game.Login("13900000003");
+        Game.Server.Command("end 1");
+        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
+        Game.Until(() => Game.Shown(row) && Game.Text(row + "/Title") == "星空咖啡馆");
+        Player.Tap(row);
+        Game.Until(() => StaticData.quitRoom == 1 && Game.Shown(Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG"));
+        Assert.Null(Player.Find("Canvas/ChatRoomPanel"));
+        Assert.False(Game.Shown(Game.View + "GuidePanel"));
     }
 }
