@@ -41,11 +41,8 @@ public static class Program
         string rest = p.Length > 1 ? p[1] : "";
         switch (p[0])
         {
-            case "tap": Player.Tap(rest); break;
-            case "type":
-                int cut = rest.IndexOf(' ');
-                Player.Type(cut < 0 ? rest : rest.Substring(0, cut), cut < 0 ? "" : rest.Substring(cut + 1));
-                break;
+            case "tap": Player.Tap(rest.StartsWith("\"") ? TakePath(rest, out _) : rest); break;
+            case "type": Player.Type(TakePath(rest, out string text), text); break;
             case "done": Player.Done(); break;
             case "back": Player.Back(); break;
             case "hold": Player.Hold(Numbers(rest, 1, out float[] h), h[0]); break;
@@ -56,6 +53,16 @@ public static class Program
             case "": break;
             default: Console.WriteLine("? tap PATH | type PATH TEXT | done | back | hold PATH SECONDS | drag PATH DX DY | pick FILE | wait SECONDS | screen | quit"); break;
         }
+    }
+
+    // The first word, or a path in quotes that may hold spaces: "PATH WITH SPACES" TEXT
+    static string TakePath(string s, out string after)
+    {
+        int end = s.StartsWith("\"") ? s.IndexOf('"', 1) : s.IndexOf(' ');
+        if (end < 0) end = s.Length;
+        string path = s.StartsWith("\"") ? s.Substring(1, end - 1) : s.Substring(0, end);
+        after = end + 1 < s.Length ? s.Substring(end + 1).TrimStart() : "";
+        return path;
     }
 
     // A path may hold spaces: the numbers are the last words.
