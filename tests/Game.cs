@@ -42,6 +42,18 @@ public static class Game
         Until(() => StaticData.token != null && PlayerPrefs.GetString("token") == StaticData.token);
     }
 
+    public const string Room1 = View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
+
+    // Logged in, taps room 1 on home and waits for the map and the people in it.
+    public static void EnterRoom(string phone = "13900000001", int people = 2)
+    {
+        Boot();
+        Login(phone);
+        Until(() => Shown(Room1));
+        Player.Tap(Room1);
+        Until(() => MapManage.GetInstance()?.m_NowMap != null && MapManage.GetInstance().m_CharacterManage.GetAllPlayer().Length == people);
+    }
+
     public static GameObject Find(string path) => Player.Find(path);
     public static bool Shown(string path) => Player.Find(path) is GameObject g && g.activeInHierarchy;
     public static string Text(string path) => Player.Find(path).GetComponent<UnityEngine.UI.Text>().text;

@@ -12,16 +12,6 @@ public class PhotoTests
     const string Buttons = Share + "BottomDetails/FourGameObject/";
 
     // Home -> the first room -> ChatScene with its map open.
-    static void EnterRoom()
-    {
-        Game.Boot();
-        Game.Login();
-        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
-        Game.Until(() => Game.Shown(row));
-        Player.Tap(row);
-        Game.Until(() => MapManage.GetInstance()?.m_NowMap != null);
-    }
-
     static List<string> Points(string name) =>
         Game.Server.BuriedPoints.Select(p => p["args"]).Where(a => (string)a[0] == name).Select(a => a.Count() > 1 ? (string)a[1] : "").ToList();
 
@@ -42,7 +32,7 @@ public class PhotoTests
     [Fact]
     public void J38_CameraPanelHidesUiLayersAndClosesByBackCancelAndBackKey()
     {
-        EnterRoom();
+        Game.EnterRoom();
         Camera main = Camera.main;
         Camera pointer = main.transform.Find("PointerCamera").GetComponent<Camera>();
         int before = main.cullingMask, beforePointer = pointer.cullingMask;
@@ -70,7 +60,7 @@ public class PhotoTests
     [Fact]
     public void J39_ShootCropsThePhotoAndTheFiltersSetTheirMaterial()
     {
-        EnterRoom();
+        Game.EnterRoom();
         Image photo = Game.Find(Filter + "ImgPhoto").GetComponent<Image>();
         Rect frame = photo.rectTransform.rect;
         Shoot();
@@ -108,7 +98,7 @@ public class PhotoTests
     [Fact]
     public void J40_SaveSharesTheFilteredPhotoLocallyAndToWeChatMomentsAndQQ()
     {
-        EnterRoom();
+        Game.EnterRoom();
         var log = new List<string>();
         Player.Log = log.Add;
         try

@@ -13,11 +13,7 @@ public class RoomActionTests
 
     static void EnterRoom()
     {
-        Game.Boot();
-        Game.Login();
-        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
-        Game.Until(() => Game.Find(row) != null);
-        Player.Tap(row);
+        Game.EnterRoom();
         Game.Until(() => Anim("900001") != null && Anim("900002") != null);
     }
 

@@ -9,22 +9,12 @@ public class RoomSessionTests
     const string Overlay = "Canvas/UINetReconnect/GameObject", Pop = "Canvas/PopViewCommon/";
 
     // 小美 (900001) logs in and taps room 1, where she and 阿杰 (900002) sit; steps until both avatars stand.
-    static void EnterRoom()
-    {
-        Game.Boot();
-        Game.Login();
-        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
-        Game.Until(() => Game.Find(row) != null);
-        Player.Tap(row);
-        Game.Until(() => Avatar("900001") != null && Avatar("900002") != null);
-    }
-
     static SceneCharacter Avatar(string id) => MapManage.GetInstance()?.m_CharacterManage.GetCharacterOfUID(id);
 
     [Fact]
     public void J23_InRoomConnectionLostAndBackLogsInAndRejoins()
     {
-        EnterRoom();
+        Game.EnterRoom();
         SceneCharacter before = Avatar("900001");
         Game.Server.Stop();
         Game.Until(() => Game.Shown(Overlay));
@@ -39,7 +29,7 @@ public class RoomSessionTests
     [Fact]
     public void J24_InRoomDropLineShowsMessageThenPhonePanel()
     {
-        EnterRoom();
+        Game.EnterRoom();
         using var other = new TcpClient("127.0.0.1", Game.Server.TcpPort);
         string line = "{\"route\":\"login/tokenLogin\",\"args\":[\"13900000001\",\"" + PlayerPrefs.GetString("token") + "\"]}\n";
         other.GetStream().Write(Encoding.UTF8.GetBytes(line));
@@ -54,7 +44,7 @@ public class RoomSessionTests
     [Fact]
     public void InRoomReconnect_TokenRejected()
     {
-        EnterRoom();
+        Game.EnterRoom();
         int tcp = Game.Server.TcpPort, http = Game.Server.HttpPort;
         Game.Server.Stop();
         Game.Server = new GameServer { Log = _ => { } };

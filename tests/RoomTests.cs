@@ -11,17 +11,8 @@ public class RoomTests
     const string Input = Panel + "content/InputField/";
     const string Rows = Panel + "content/ShowTextField/Viewport/Content";
 
-    // Lily (room 2) logs in and taps room 1, where 小美 (900001) and 阿杰 (900002) sit; steps until the map is open
-    // with their three avatars.
-    static void Enter()
-    {
-        Game.Boot();
-        Game.Login("13900000003");
-        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
-        Game.Until(() => Game.Shown(row) && Game.Text(row + "/Title") == "星空咖啡馆");
-        Player.Tap(row);
-        Game.Until(() => MapManage.GetInstance()?.m_NowMap != null && MapManage.GetInstance().m_CharacterManage.GetAllPlayer().Length == 3);
-    }
+    // Lily (room 2) joins 小美 (900001) and 阿杰 (900002) in room 1.
+    static void Enter() => Game.EnterRoom("13900000003", 3);
 
     // 阿杰 (900002, seeded in room 1) on a wire client of his own.
     static StreamWriter Other()
@@ -205,10 +196,9 @@ public class RoomTests
         Game.Boot();
         Game.Login("13900000003");
         Game.Server.Command("end 1");
-        string row = Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG";
-        Game.Until(() => Game.Shown(row) && Game.Text(row + "/Title") == "星空咖啡馆");
-        Player.Tap(row);
-        Game.Until(() => StaticData.quitRoom == 1 && Game.Shown(Game.View + "HomeView/HomePanel/Scroll View/Viewport/Content/1/BG"));
+        Game.Until(() => Game.Shown(Game.Room1));
+        Player.Tap(Game.Room1);
+        Game.Until(() => StaticData.quitRoom == 1 && Game.Shown(Game.Room1));
         Assert.Null(Player.Find("Canvas/ChatRoomPanel"));
         Assert.False(Game.Shown(Game.View + "GuidePanel"));
     }
