@@ -47,6 +47,6 @@ public class ChatRoomScrollView : UICircularScrollView
         moveTime = 0;
         page = (page + 1) % m_Cells.Count;
         // The content moves so that the banner's cell sits where the first one started.
-        m_Content.DOAnchorPos(-(Vector2)m_Cells[page].transform.localPosition, 0.5f);
+        m_Content.DOAnchorPos(-((RectTransform)m_Cells[page].transform).anchoredPosition, 0.5f);
     }
 }

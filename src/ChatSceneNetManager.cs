@@ -532,6 +532,7 @@ public class ChatSceneNetManager : MonoBehaviour
     private void OnDropLine(Hashtable data)
     {
         Hashtable hashtable = data["result"] as Hashtable;
+        NetReconnect.IsLogin = false;
         ChatSceneManager.GetSingleton().commonPopup.ShowPanel(hashtable["message"].ToString(), () =>
          {
              StaticData.quitRoom = 2;

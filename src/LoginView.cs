@@ -138,7 +138,15 @@ public class LoginView : MonoBehaviour
         genderPanel.btnBack.onClick.AddListener(() =>
         {
             HideView();
-            genderPanel.backPanel.ShowPanel();
+            // Reached with no back panel (token login, or a code login that skips gender): go to the phone-number panel.
+            if (genderPanel.backPanel == null)
+            {
+                numberPanel.ShowPanel();
+            }
+            else
+            {
+                genderPanel.backPanel.ShowPanel();
+            }
         });
 
         //形象面板

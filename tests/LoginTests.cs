@@ -329,6 +329,13 @@ public class LoginTests
         Show("VisualizePanel");
         Player.Back();
         Show("GenderPanel");
+        // A token login that lands on the gender panel has no back panel: back goes to the phone panel.
+        Boot();
+        NewUser("13800000112");
+        Relaunch();
+        Show("GenderPanel");
+        Tap("GenderPanel/Top/BtnBack");
+        Show("NumberPanel");
     }
 
     [Theory]

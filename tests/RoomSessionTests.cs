@@ -38,6 +38,7 @@ public class RoomSessionTests
         Player.Tap(Pop + "Btn");
         Game.Until(() => Game.Shown(Game.View + "LoginView/NumberPanel"));
         Assert.False(Game.Shown(Game.View + "GuidePanel") || Game.Shown(Game.View + "HomeView") || Game.Find("Canvas/ChatRoomPanel") != null);
+        Assert.False(NetReconnect.IsLogin); // a later reconnect must not log the kicked client back in
     }
 
     // A token the server no longer knows (a new server): the reply's message, then scene 0 with the phone panel.

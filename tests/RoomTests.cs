@@ -60,7 +60,11 @@ public class RoomTests
         var content = Game.Find(Banners).GetComponent<RectTransform>();
         Vector2 start = content.anchoredPosition;
         Player.Wait(3.6f);
+        // Each turn puts the next banner where the first one started; after the last, the first comes back.
+        Assert.Equal(start - ((RectTransform)content.GetChild(1)).anchoredPosition, content.anchoredPosition);
         Assert.NotEqual(start, content.anchoredPosition);
+        Player.Wait(6f);
+        Assert.Equal(start, content.anchoredPosition);
         Transform heads = Game.Find(Details + "BottomDetails/HeadPanel/View/PeopleInformation").transform;
         Assert.Equal(new[] { "小美", "阿杰", "Lily" }, Enumerable.Range(0, 3).Select(i => heads.GetChild(i).Find("TxtName").GetComponent<Text>().text));
         Player.Tap(Details + "BottomDetails/HeadPanel/View/PeopleInformation/1/ImgHead");
