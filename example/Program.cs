@@ -23,6 +23,7 @@ public static class Program
             commands.Add("quit");
         }) { IsBackground = true }.Start();
         Player.Start();
+        Player.Step(); // the first frame builds the first screen (Start) before any command runs
         while (true)
         {
             if (commands.TryTake(out string line, 33))

@@ -9,6 +9,8 @@ public static class Scenes
         // The action clips (the server's "actions") end with the animation event AnimEnd.
         foreach (string clip in new[] { "anim_wave", "anim_dance", "anim_hug_a", "anim_hug_b", "anim_highfive_a", "anim_highfive_b" })
             Player.AnimationEvents[clip] = (2f, "AnimEnd");
+        // The profile's model node is left empty in ChatScene: the script finds it by name.
+        Player.EmptyFields.Add("ChatUserDisplayView.player");
         Player.RegisterScene("Main", () =>
         {
             var canvas = new GameObject("Canvas");
@@ -36,6 +38,9 @@ public static class Scenes
         Player.RegisterScene("ChatScene", () =>
         {
             var canvas = new GameObject("Canvas");
+            // A screen-space canvas: centred on the screen, scaled to the 750-wide reference.
+            canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            canvas.transform.localScale = Vector3.one * (Screen.width / 750f);
             canvas.AddComponent<ChatSceneNetManager>();
             var reconnect = new GameObject("UINetReconnect").transform;
             reconnect.SetParent(canvas.transform, false);
@@ -47,6 +52,11 @@ public static class Scenes
             camera.AddComponent<Camera>();
             camera.AddComponent<TouchCameraCtrl>().target = null; // no orbit target in the scene: the script makes one
             canvas.transform.Find("ChatRoomPanel/content/InputField").gameObject.AddComponent<SendTextBox>();
+            // The banner list's cells sit under "ScrollView/Content", where ChatRoomDetailsPanel looks for them.
+            var banners = canvas.transform.Find("ChatRoomDetailsPanel/BottomDetails/ScrollView");
+            var bannerContent = (RectTransform)banners.Find("Content");
+            bannerContent.pivot = new Vector2(0, 1); // laid out by the scene, from its top left
+            banners.gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = bannerContent;
             Toggles(canvas.transform.Find("ChatRoomPanel/ActionSelect/SelectPanel/Toggles"), "All", "One", "Two");
         });
     }

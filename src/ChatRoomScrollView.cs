@@ -15,15 +15,6 @@ public class ChatRoomScrollView : UICircularScrollView
     private int page;
 
     /// <summary>
-    /// The banner cells sit right under the scroll view's "Content", where ChatRoomDetailsPanel looks them up.
-    /// </summary>
-    public override void Init(System.Action<GameObject, int> callBack)
-    {
-        base.Init(callBack);
-        GetComponent<UnityEngine.UI.ScrollRect>().content = m_Content = (RectTransform)transform.Find("Content");
-    }
-
-    /// <summary>
     /// Restarts the carousel from the first banner; ShowList has just put the list back there.
     /// </summary>
     public void StartMove()

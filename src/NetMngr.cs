@@ -32,7 +32,7 @@ public class NetMngr : MonoBehaviour
     private bool closed = true;
     private bool isDown;
     private float reconnectTime;
-    private const float ReconnectDelay = 2f;
+    private const float RECONNECT_DELAY = 2f;
 
     public static NetMngr GetSingleton()
     {
@@ -53,11 +53,6 @@ public class NetMngr : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
-    private void Start()
-    {
-        ReInit();
-    }
-
     private void Update()
     {
         Action action;
@@ -65,7 +60,7 @@ public class NetMngr : MonoBehaviour
         {
             action();
         }
-        // A dropped connection is tried again every ReconnectDelay seconds until SocketClose.
+        // A dropped connection is tried again every RECONNECT_DELAY seconds until SocketClose.
         if (!closed && client == null && Time.time >= reconnectTime)
         {
             Connect();
@@ -247,7 +242,7 @@ public class NetMngr : MonoBehaviour
         tcp.Close();
         client = null;
         writer = null;
-        reconnectTime = Time.time + ReconnectDelay;
+        reconnectTime = Time.time + RECONNECT_DELAY;
         if (!isDown)
         {
             isDown = true;

@@ -143,7 +143,7 @@ public class RoomActionTests
         Game.Until(() => Game.Server.Command("as 900001 user/userInfo [\"900002\",1]") is string s && s.Contains("\"isFollow\":0") && s.Contains("\"isGood\":1"));
         Player.Tap(Profile + "BtnBack");
         Assert.True(Game.Shown(Room));
-        Assert.False(Game.Shown(Profile));
+        Assert.False(Game.Shown(Profile) || Game.Shown("ChatSceneModelNode"));
     }
 
     [Fact]

@@ -41,6 +41,13 @@ public class RoomTests
         Assert.Equal(new[] { "小美", "阿杰", "Lily" }, avatars.Select(a => a.transform.Find("Armature/Hips/CharactrtUICanvas(Clone)/TxtNick").GetComponent<Text>().text));
         Assert.All(avatars, a => Assert.Equal("AllPos", a.transform.parent.parent.name));
         Game.Until(() => Game.Shown("Canvas/ScnenFollow/PlayerIconFollow/Player"));
+        Transform icon = Game.Find("Canvas/ScnenFollow/PlayerIconFollow/Player").transform;
+        Vector3 at = icon.localPosition;
+        Player.Tap("Map");
+        Player.Tap("Map/AllPos/4/UICanvas/Button");
+        Game.Until(() => MapManage.GetInstance().m_CharacterManage.GetCharacterOfUID("900003").PosId == "4");
+        Player.Wait(1);
+        Assert.NotEqual(at, icon.localPosition);
         Assert.Null(Game.Find("Canvas/BG"));
         Game.Until(() => ChatSceneManager.GetSingleton().bg.texture != null);
     }
@@ -58,13 +65,12 @@ public class RoomTests
         Assert.Equal("3", Game.Text(Details + "BottomDetails/RoomNumberCount"));
         Assert.Equal("星空咖啡馆", Game.Text(Panel + "BoxTop/Title"));
         var content = Game.Find(Banners).GetComponent<RectTransform>();
-        Vector2 start = content.anchoredPosition;
+        Game.Until(() => content.anchoredPosition == Vector2.zero); // the first banner
         Player.Wait(3.6f);
         // Each turn puts the next banner where the first one started; after the last, the first comes back.
-        Assert.Equal(start - ((RectTransform)content.GetChild(1)).anchoredPosition, content.anchoredPosition);
-        Assert.NotEqual(start, content.anchoredPosition);
+        Assert.Equal(-((RectTransform)content.GetChild(1)).anchoredPosition, content.anchoredPosition);
         Player.Wait(6f);
-        Assert.Equal(start, content.anchoredPosition);
+        Assert.Equal(Vector2.zero, content.anchoredPosition);
         Transform heads = Game.Find(Details + "BottomDetails/HeadPanel/View/PeopleInformation").transform;
         Assert.Equal(new[] { "小美", "阿杰", "Lily" }, Enumerable.Range(0, 3).Select(i => heads.GetChild(i).Find("TxtName").GetComponent<Text>().text));
         Player.Tap(Details + "BottomDetails/HeadPanel/View/PeopleInformation/1/ImgHead");

@@ -16,11 +16,10 @@ namespace CircularScrollView
         protected readonly List<GameObject> m_Cells = new List<GameObject>();
         protected float m_CellHeight;
 
-        public virtual void Init(Action<GameObject, int> callBack)
+        public void Init(Action<GameObject, int> callBack)
         {
             m_FuncCallBack = callBack;
-            m_Content = (RectTransform)transform.Find("Viewport/Content");
-            GetComponent<ScrollRect>().content = m_Content;
+            m_Content = GetComponent<ScrollRect>().content;
             m_CellHeight = ((RectTransform)m_CellGameObject.transform).sizeDelta.y;
         }
 

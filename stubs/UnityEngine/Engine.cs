@@ -166,13 +166,15 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
+        // Destroys asked for while a scene loads (in Awake) take effect before the next frame, so those objects get no Start.
         internal static void EndOfFrame()
         {
-            var due = pendingDestroy.Where(p => p.at <= Time.time + 1e-5f).ToList();
-            pendingDestroy.RemoveAll(p => p.at <= Time.time + 1e-5f);
-            foreach (var p in due) DestroyNow(p.obj);
-            while (pendingLoads.Count > 0)
+            while (true)
             {
+                var due = pendingDestroy.Where(p => p.at <= Time.time + 1e-5f).ToList();
+                pendingDestroy.RemoveAll(p => p.at <= Time.time + 1e-5f);
+                foreach (var p in due) DestroyNow(p.obj);
+                if (pendingLoads.Count == 0) return;
                 Action a = pendingLoads[0];
                 pendingLoads.RemoveAt(0);
                 a();

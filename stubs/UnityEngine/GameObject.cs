@@ -149,7 +149,8 @@ namespace UnityEngine
             for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Inst | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly
+                        || Player.EmptyFields.Contains(t.Name + "." + f.Name)) continue;
                     Type ft = f.FieldType;
                     object v = f.GetValue(c);
                     if (ft.IsArray && Fits(ft.GetElementType()))

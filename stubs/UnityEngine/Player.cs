@@ -17,6 +17,8 @@ namespace UnityEngine
         public static Action<string> Log { get; set; } = Console.WriteLine;
         // Animation clips that end with an animation event: controller key -> (length in seconds, function); others loop.
         public static Dictionary<string, (float length, string function)> AnimationEvents { get; } = new Dictionary<string, (float, string)>();
+        // Serialized fields ("Type.field") that the scenes leave empty: they get no placeholder.
+        public static HashSet<string> EmptyFields { get; } = new HashSet<string>();
         static InputField lastTyped;
 
         public static void RegisterScene(string name, Action build) => Engine.registry.Add((name, build));
@@ -43,6 +45,7 @@ namespace UnityEngine
             PickedFile = null;
             lastTyped = null;
             AnimationEvents.Clear();
+            EmptyFields.Clear();
         }
 
         public static void Step(int frames = 1)
