@@ -3,16 +3,13 @@ using UnityEngine;
 
 public static class NativeGallery
 {
-    public enum Permission { Denied = 0, Granted = 1, ShouldAsk = 2 }
-
     public delegate void MediaPickCallback(string path);
 
-    public static Permission GetImageFromGallery(MediaPickCallback callback, string title = "", string mime = "image/*")
+    public static void GetImageFromGallery(MediaPickCallback callback, string title = "", string mime = "image/*")
     {
         string path = Player.PickedFile;
         Player.PickedFile = null;
         Debug.Log("NativeGallery: " + title + " (" + mime + ") -> " + (path ?? "cancelled"));
         callback(path);
-        return Permission.Granted;
     }
 }

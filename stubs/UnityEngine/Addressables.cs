@@ -51,10 +51,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public bool IsDone => op.IsDone;
         public AsyncOperationStatus Status => op.status;
         public float PercentComplete => op.Percent;
-        public object Result => op.result;
-        public bool IsValid() => op != null && op.valid;
-        public event Action<AsyncOperationHandle> Completed { add { var h = this; op.OnCompleted(() => value(h)); } remove { } }
-        public event Action<AsyncOperationHandle> Destroyed { add { var h = this; op.destroyed.Add(() => value(h)); } remove { } }
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !op.IsDone;
         void IEnumerator.Reset() { }
@@ -66,12 +62,10 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal AsyncOperationHandle(Operation op) { this.op = op; }
         public bool IsDone => op.IsDone;
         public AsyncOperationStatus Status => op.status;
-        public float PercentComplete => op.Percent;
         public TObject Result => op.result is TObject t ? t : default;
         public bool IsValid() => op != null && op.valid;
         public event Action<AsyncOperationHandle<TObject>> Completed { add { var h = this; op.OnCompleted(() => value(h)); } remove { } }
         public event Action<AsyncOperationHandle<TObject>> Destroyed { add { var h = this; op.destroyed.Add(() => value(h)); } remove { } }
-        public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> h) => new AsyncOperationHandle(h.op);
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !op.IsDone;
         void IEnumerator.Reset() { }
@@ -80,11 +74,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
 namespace UnityEngine.ResourceManagement.ResourceProviders
 {
-    public struct SceneInstance
-    {
-        internal SceneImpl impl;
-        public Scene Scene => new Scene(impl);
-    }
+    public struct SceneInstance { }
 }
 
 namespace UnityEngine.AddressableAssets
@@ -135,7 +125,7 @@ namespace UnityEngine.AddressableAssets
                 int i = Engine.registry.FindIndex(r => r.name == k);
                 loaded = Engine.LoadScene(k, i, i >= 0 ? Engine.registry[i].build : null, loadMode == LoadSceneMode.Additive);
             });
-            var op = new Operation(1, () => new SceneInstance { impl = loaded });
+            var op = new Operation(1, () => new SceneInstance());
             op.ready = () => loaded != null;
             return new AsyncOperationHandle<SceneInstance>(op);
         }

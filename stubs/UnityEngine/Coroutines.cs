@@ -27,7 +27,6 @@ namespace UnityEngine
         internal Func<bool> doneCheck = () => true;
         bool finished;
         public bool isDone => finished || (finished = doneCheck());
-        public float progress => isDone ? 1 : 0;
     }
 
     public sealed class Coroutine : YieldInstruction

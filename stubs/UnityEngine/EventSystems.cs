@@ -1,4 +1,4 @@
-// Engine stand-in: UnityEngine.EventSystems (handler interfaces, event data, ExecuteEvents, EventTrigger, and an EventSystem
+// Engine stand-in: UnityEngine.EventSystems (handler interfaces, event data, EventTrigger, and an EventSystem
 // whose pointer is the host's: the object the host taps or drags is what is under the pointer); no Unity code.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -27,7 +26,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public bool dragging { get; set; }
@@ -39,63 +37,15 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
     }
 
-    internal static class ExecuteEvents
-    {
-        internal delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-        static PointerEventData P(BaseEventData d) => (PointerEventData)d;
-        internal static EventFunction<IPointerEnterHandler> pointerEnterHandler => (h, d) => h.OnPointerEnter(P(d));
-        internal static EventFunction<IPointerExitHandler> pointerExitHandler => (h, d) => h.OnPointerExit(P(d));
-        internal static EventFunction<IPointerDownHandler> pointerDownHandler => (h, d) => h.OnPointerDown(P(d));
-        internal static EventFunction<IPointerUpHandler> pointerUpHandler => (h, d) => h.OnPointerUp(P(d));
-        internal static EventFunction<IPointerClickHandler> pointerClickHandler => (h, d) => h.OnPointerClick(P(d));
-        internal static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag => (h, d) => h.OnInitializePotentialDrag(P(d));
-        internal static EventFunction<IBeginDragHandler> beginDragHandler => (h, d) => h.OnBeginDrag(P(d));
-        internal static EventFunction<IDragHandler> dragHandler => (h, d) => h.OnDrag(P(d));
-        internal static EventFunction<IEndDragHandler> endDragHandler => (h, d) => h.OnEndDrag(P(d));
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3 }
 
-        static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
-        {
-            var l = new List<T>();
-            if (go == null || !go.activeInHierarchy) return l;
-            foreach (Component c in go.components)
-                if (c is T t && (!(c is Behaviour b) || b.isActiveAndEnabled)) l.Add(t);
-            return l;
-        }
-        static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Count > 0;
-        internal static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
-        {
-            List<T> hs = Handlers<T>(target);
-            foreach (T h in hs) Engine.Guard(() => functor(h, eventData));
-            return hs.Count > 0;
-        }
-        internal static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (Transform t = root != null ? root.transform : null; t != null; t = t.parentField)
-                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
-            return null;
-        }
-        internal static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            GameObject h = GetEventHandler<T>(root);
-            if (h != null) Execute(h, eventData, callbackFunction);
-            return h;
-        }
-    }
-
-    public enum EventTriggerType
-    {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
-        UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14,
-        Submit = 15, Cancel = 16
-    }
-
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
-        IPointerClickHandler, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    // It takes drags too, as in Unity (no entries for them here): a drag that starts on it goes to nothing else and ends in no click.
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -106,15 +56,9 @@ namespace UnityEngine.EventSystems
         {
             foreach (Entry e in triggers.ToArray()) if (e.eventID == id) e.callback?.Invoke(data);
         }
-        public virtual void OnPointerEnter(PointerEventData eventData) => Run(EventTriggerType.PointerEnter, eventData);
-        public virtual void OnPointerExit(PointerEventData eventData) => Run(EventTriggerType.PointerExit, eventData);
         public virtual void OnPointerDown(PointerEventData eventData) => Run(EventTriggerType.PointerDown, eventData);
         public virtual void OnPointerUp(PointerEventData eventData) => Run(EventTriggerType.PointerUp, eventData);
-        public virtual void OnPointerClick(PointerEventData eventData) => Run(EventTriggerType.PointerClick, eventData);
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) => Run(EventTriggerType.InitializePotentialDrag, eventData);
-        public virtual void OnBeginDrag(PointerEventData eventData) => Run(EventTriggerType.BeginDrag, eventData);
-        public virtual void OnDrag(PointerEventData eventData) => Run(EventTriggerType.Drag, eventData);
-        public virtual void OnEndDrag(PointerEventData eventData) => Run(EventTriggerType.EndDrag, eventData);
+        public virtual void OnDrag(PointerEventData eventData) { }
     }
 
     public class EventSystem : MonoBehaviour
@@ -148,16 +92,28 @@ namespace UnityEngine.EventSystems
             return l;
         }
 
+        // The enabled components on go (if active) that take events of type T; Send calls each of them.
+        static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
+        {
+            var l = new List<T>();
+            if (go == null || !go.activeInHierarchy) return l;
+            foreach (Component c in go.components)
+                if (c is T t && (!(c is Behaviour b) || b.isActiveAndEnabled)) l.Add(t);
+            return l;
+        }
+        static void Send<T>(GameObject go, Action<T> call) where T : IEventSystemHandler { foreach (T h in Handlers<T>(go)) Engine.Guard(() => call(h)); }
+        // The nearest of go and its parents that takes events of type T.
+        static GameObject Handler<T>(GameObject go) where T : IEventSystemHandler => Chain(go).Find(g => Handlers<T>(g).Count > 0);
+
         internal static void Down(GameObject go, Vector2 pos)
         {
             target = go;
-            data = new PointerEventData(current) { position = pos, eligibleForClick = true, pointerEnter = go };
-            foreach (GameObject g in Chain(go)) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
-            GameObject press = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
-                ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            data.pointerPress = press;
-            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-            if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+            data = new PointerEventData(current) { position = pos, eligibleForClick = true };
+            foreach (GameObject g in Chain(go)) Send<IPointerEnterHandler>(g, h => h.OnPointerEnter(data));
+            GameObject press = Handler<IPointerDownHandler>(go);
+            Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
+            data.pointerPress = press ?? Handler<IPointerClickHandler>(go);
+            data.pointerDrag = Handler<IDragHandler>(go);
         }
 
         internal static void Move(Vector2 delta)
@@ -167,11 +123,11 @@ namespace UnityEngine.EventSystems
             data.delta = delta;
             if (!data.dragging && data.pointerDrag != null)
             {
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+                Send<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
                 data.dragging = true;
                 data.eligibleForClick = false;
             }
-            if (data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+            if (data.dragging) Send<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
         }
 
         internal static void Up()
@@ -179,13 +135,13 @@ namespace UnityEngine.EventSystems
             if (data == null) return;
             data.delta = Vector2.zero;
             GameObject go = target;
-            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            Send<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
+            GameObject click = Handler<IPointerClickHandler>(go);
             if (data.eligibleForClick && data.pointerPress == click && click != null)
-                ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler);
-            if (data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-            foreach (GameObject g in Chain(go)) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
-            data.pointerPress = data.pointerDrag = data.pointerEnter = null;
+                Send<IPointerClickHandler>(click, h => h.OnPointerClick(data));
+            if (data.dragging) Send<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
+            foreach (GameObject g in Chain(go)) Send<IPointerExitHandler>(g, h => h.OnPointerExit(data));
+            data.pointerPress = data.pointerDrag = null;
             data.dragging = false;
             data = null;
         }

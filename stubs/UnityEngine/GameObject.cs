@@ -39,7 +39,6 @@ namespace UnityEngine
             activeSelfField = value;
             Engine.Refresh(this);
         }
-        public Scene scene => new Scene(transform.root.gameObject.sceneImpl);
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type)

@@ -20,7 +20,7 @@ namespace UnityEngine
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
@@ -49,7 +49,6 @@ namespace UnityEngine
         internal static void PointerMove(Vector2 d) { pos += d; delta = d; phase = TouchPhase.Moved; }
         internal static void PointerUp() => phase = TouchPhase.Ended;
         internal static void PressKey(KeyCode k) => keysNext.Add(k);
-        internal static Vector2 PointerPosition => pos;
         internal static void Reset() { touching = down = false; keysNow.Clear(); keysNext.Clear(); pos = Vector2.zero; }
 
         public static int touchCount => touching ? 1 : 0;
@@ -67,7 +66,7 @@ namespace UnityEngine
 
     public class TouchScreenKeyboard
     {
-        public enum Status { Visible, Done, Canceled, LostFocus }
+        public enum Status { Visible, Done }
         internal static TouchScreenKeyboard current;
         public string text { get; set; }
         public bool active { get; set; } = true;

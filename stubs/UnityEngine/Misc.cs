@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Player.Log?.Invoke(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Player.Log?.Invoke("[warning] " + message);
         public static void LogError(object message) => Player.Log?.Invoke("[error] " + message);
         public static void LogException(Exception e) => Player.Log?.Invoke("[exception] " + e);
@@ -25,7 +24,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
-    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
+    public enum UserAuthorization { WebCam = 1 }
 
     public static class Application
     {
@@ -91,9 +90,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName)
         {
             int i = layers.IndexOf(layerName);

@@ -13,9 +13,7 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler : IDisposable
     {
-        public byte[] data { get; private set; }
-        public string text => data == null ? null : Encoding.UTF8.GetString(data);
-        internal virtual void Receive(byte[] bytes) => data = bytes;
+        internal virtual void Receive(byte[] bytes) { }
         public void Dispose() { }
     }
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
@@ -26,7 +24,6 @@ namespace UnityEngine.Networking
         public Texture2D texture { get; private set; }
         internal override void Receive(byte[] bytes)
         {
-            base.Receive(bytes);
             var t = new Texture2D(2, 2);
             texture = bytes != null && t.LoadImage(bytes) ? t : null;
         }

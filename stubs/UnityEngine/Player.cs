@@ -153,8 +153,6 @@ namespace UnityEngine
             Engine.Frame(null);
         }
 
-        public static void PickFile(string path) => PickedFile = path;
-
         static readonly string[] panelWords = { "Panel", "View", "Pop", "Box" };
 
         public static List<string> Screen()

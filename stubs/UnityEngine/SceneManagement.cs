@@ -21,15 +21,10 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneImpl impl;
         internal Scene(SceneImpl impl) { this.impl = impl; }
         public string name => impl?.name;
-        public int buildIndex => impl?.buildIndex ?? -1;
         public bool isLoaded => impl != null && impl.loaded;
-        public bool IsValid() => impl != null;
-        public GameObject[] GetRootGameObjects() => impl?.roots.ToArray() ?? new GameObject[0];
         public bool Equals(Scene o) => impl == o.impl;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => impl?.GetHashCode() ?? 0;
-        public static bool operator ==(Scene a, Scene b) => a.impl == b.impl;
-        public static bool operator !=(Scene a, Scene b) => a.impl != b.impl;
     }
 
     public static class SceneManager
@@ -59,6 +54,5 @@ namespace UnityEngine.SceneManagement
             Engine.pendingLoads.Add(() => Engine.LoadScene(sceneBuildIndex, mode == LoadSceneMode.Additive));
         }
         public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
     }
 }

@@ -1,7 +1,7 @@
 // Engine stand-in: UnityEngine.Canvas and RenderMode (settings only; nothing is rendered; no Unity code).
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera }
 
     public class Canvas : Behaviour
     {

@@ -4,7 +4,7 @@ namespace UnityEngine.UI
 {
     public class ContentSizeFitter : MonoBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, PreferredSize }
         public FitMode horizontalFit { get; set; } = FitMode.PreferredSize;
 
         public void SetLayoutHorizontal()
