@@ -19,9 +19,6 @@ public static class Scenes
             var ui = new GameObject("MainUI");
             ui.transform.SetParent(canvas.transform, false);
             ui.AddComponent<MainSceneManager>();
-            // These two pages don't hide themselves in Init: the scene holds them hidden.
-            foreach (string page in new[] { "PopViewUserAgreement", "PopViewPrivacyPolicy" })
-                ui.transform.Find("ViewPanel/" + page).gameObject.SetActive(false);
             var net = new GameObject("NetMager");
             var mngr = net.AddComponent<NetMngr>();
             mngr.host = host;

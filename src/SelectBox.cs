@@ -10,7 +10,7 @@ using DG.Tweening;
 /// Vertical wheel of number labels that snaps the item nearest the box centre into place and
 /// reports its zero-based index.
 /// </summary>
-public class SelectBox : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IEndDragHandler
+public class SelectBox : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
 
     [SerializeField] private GameObject text;

@@ -12,7 +12,7 @@ public enum PosType
     /// </summary>
     Normal,//普通
     Special,//特殊固定点
-    Landmark, Map = Normal, Outdoor = Special,// names used by Map
+    Map = Normal,//the name Map.cs uses
 }
 
 /// <summary>

@@ -21,14 +21,10 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// With isRestart false a clip that is already playing goes on; otherwise it starts again.
+    /// Plays the clip from its start (the caller asks for a restart).
     /// </summary>
     public void PlaySound(AudioClip clip, bool loop, float volume, bool isRestart)
     {
-        if (!isRestart && audioSource.clip == clip && audioSource.isPlaying)
-        {
-            return;
-        }
         audioSource.clip = clip;
         audioSource.loop = loop;
         audioSource.volume = volume;

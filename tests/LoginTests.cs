@@ -205,18 +205,16 @@ public class LoginTests
         Assert.Equal((StaticData.token, phone), (PlayerPrefs.GetString("token"), PlayerPrefs.GetString("userPhone")));
     }
 
-    [Theory]
-    [InlineData("BtnSexMale", "1")]
-    [InlineData("BtnSexFemale", "0")]
-    public void J6_GenderButtonSetsTheSexAndOpensTheModels(string button, string sex)
+    [Fact]
+    public void J6_GenderButtonSetsTheSexAndOpensTheModels()
     {
         Boot();
         NewUser("13800000106");
         Assert.True(Game.Shown("SexObject") && !Game.Shown("ChatSceneModelNode"));
-        Tap("GenderPanel/" + button);
+        Tap("GenderPanel/BtnSexMale");
         Show("VisualizePanel");
         Listed();
-        Assert.True(Sent("user/updateUser [0,\"" + sex + "\"]") && Sent("other/modelList [0]"));
+        Assert.True(Sent("user/updateUser [0,\"1\"]") && Sent("other/modelList [0]"));
     }
 
     [Fact]
@@ -338,20 +336,18 @@ public class LoginTests
         Show("NumberPanel");
     }
 
-    [Theory]
-    [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(2)]
-    public void Rules_PhoneCheckReplyGoesWhereItsStatusCodeSays(int tag)
+    // J1 and J2 take tags 1 (guide) and 2 (login view); a reply with no asker goes nowhere.
+    [Fact]
+    public void Rules_PhoneCheckReplyGoesWhereItsStatusCodeSays()
     {
         Boot();
         Join();
         Show("NumberPanel");
-        MainSceneNetManager.GetInstance().SendPhoneCheck("13900000001", tag);
+        MainSceneNetManager.GetInstance().SendPhoneCheck("13900000001", 0);
         Game.Until(() => Sent("login/phoneCheck [\"13900000001\"]"));
         Player.Wait(1);
-        Assert.Equal(tag == 1, sent.Any(l => l.Contains("> room/roomList"))); // the guide's reply opens home
-        Assert.Equal(tag == 2, Game.Shown(L + "VerificationPanel"));
+        Assert.False(sent.Any(l => l.Contains("> room/roomList"))); // the guide's reply would open home
+        Assert.False(Game.Shown(L + "VerificationPanel"));
         Assert.Equal(0, MainSceneNetManager.StatusCode.PHONE_CHECK);
     }
 

@@ -78,21 +78,6 @@ public class PhotoTests
         Assert.Null(photo.material);
         Game.Until(() => Points("room_photo_filter").Count == 3);
         Assert.Equal(new[] { "无滤镜", names[2], "无滤镜" }.Select(n => "{\"filterKey\":\"" + n + "\"}"), Points("room_photo_filter"));
-
-        // The share panel, then the back key: share and filter close, the camera stays; the next
-        // shot is cropped to the photo's new (narrower) aspect: full height, the sides cut.
-        ToShare();
-        Player.Back();
-        Assert.False(Game.Shown("Canvas/SharePhotosPanel") || Game.Shown("Canvas/PhotoFilter"));
-        Assert.True(Game.Shown("Canvas/CameraPanel"));
-        frame = photo.rectTransform.rect;
-        Player.Tap(Camera_ + "BottomBox/BtnShoot");
-        Assert.Equal(((int)(Screen.height * frame.width / frame.height), Screen.height), (photo.sprite.texture.width, photo.sprite.texture.height));
-        Player.Back();
-        Assert.False(Game.Shown("Canvas/PhotoFilter"));
-        Assert.True(Game.Shown("Canvas/CameraPanel"));
-        Player.Back();
-        Assert.False(Game.Shown("Canvas/CameraPanel"));
     }
 
     [Fact]

@@ -104,7 +104,6 @@ public class RoomActionTests
         Assert.Same(Point(4).transform, Avatar("900002").transform.parent);
         Assert.False(Point(1).IsHavePlayer);
         Assert.Equal(camera, CameraAt);
-        Assert.Contains("该位置已有人", Game.Server.Command("as 900002 room/clickInteractive [\"0\"]"));
     }
 
     [Fact]

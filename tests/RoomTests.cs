@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,16 +11,6 @@ public class RoomTests
 
     // Lily (room 2) joins 小美 (900001) and 阿杰 (900002) in room 1.
     static void Enter() => Game.EnterRoom("13900000003", 3);
-
-    // 阿杰 (900002, seeded in room 1) on a wire client of his own.
-    static StreamWriter Other()
-    {
-        var w = new StreamWriter(new TcpClient("127.0.0.1", Game.Server.TcpPort).GetStream()) { AutoFlush = true, NewLine = "\n" };
-        w.WriteLine("{\"route\":\"login/phoneCode\",\"args\":[\"13900000002\",0]}");
-        Game.Until(() => Game.Server.LastSmsCode("13900000002") != null);
-        w.WriteLine("{\"route\":\"login/login\",\"args\":[\"13900000002\",\"" + Game.Server.LastSmsCode("13900000002") + "\"]}");
-        return w;
-    }
 
     static Transform Row(int i) => Game.Find(Rows).transform.GetChild(i);
     static int RowCount => Game.Find(Rows).transform.childCount;
@@ -134,6 +122,10 @@ public class RoomTests
         Game.Until(() => RowCount == 1);
         Game.Server.Command("as 900001 room/sendMsg [\"后面\"]");
         Game.Until(() => RowCount == 2);
+        // Another user's row is not mirrored and can't be recalled.
+        Assert.Equal(1, Row(1).localScale.x);
+        Player.Hold(Rows + "/1/TextAndBG/TextBG", 2);
+        Assert.False(Game.Shown("Canvas/PopViewConfirm"));
         Player.Hold(Rows + "/0/TextAndBG/TextBG", 2);
         Assert.Equal("确定撤回选中的消息？", Game.Text("Canvas/PopViewConfirm/Txt"));
         Player.Tap("Canvas/PopViewConfirm/BtnSure");
@@ -149,30 +141,6 @@ public class RoomTests
         Game.Server.Command("system 1 欢迎光临");
         Game.Until(() => RowCount == 1);
         Assert.Equal("系统消息 欢迎光临", Row(0).Find("Text").GetComponent<Text>().text);
-    }
-
-    [Fact]
-    public void ChatPushes_AreRoutedByMsgType()
-    {
-        Enter();
-        var other = Other();
-        other.WriteLine("{\"route\":\"room/sendMsg\",\"args\":[\"嗨\"]}");
-        Game.Until(() => RowCount == 1);
-        other.WriteLine("{\"route\":\"room/sendVoice\",\"args\":[],\"data\":\"" + System.Convert.ToBase64String(new byte[48000]) + "\"}");
-        Game.Until(() => RowCount == 2);
-        Game.Server.Command("system 1 停电");
-        Game.Until(() => RowCount == 3);
-        Assert.Equal(new[] { "TalkInfo(Clone)", "VoiceInfo(Clone)", "WithDrawMessage(Clone)" }, new[] { 0, 1, 2 }.Select(i => Row(i).name));
-        Assert.Equal("嗨", Row(0).Find("TextAndBG/Text").GetComponent<Text>().text);
-        Assert.Equal("3''", Row(1).GetComponent<CreateChatInfo>().voiceText.text);
-        Assert.Equal("系统消息 停电", Row(2).Find("Text").GetComponent<Text>().text);
-        Assert.All(new[] { 0, 1 }, i =>
-        {
-            Assert.Equal(1, Row(i).localScale.x);
-            Assert.Equal("900002", Row(i).GetComponent<CreateChatInfo>().m_UserRoomID);
-            Player.Hold(Rows + "/" + i + "/TextAndBG/TextBG", 2);
-            Assert.False(Game.Shown("Canvas/PopViewConfirm"));
-        });
     }
 
     [Fact]

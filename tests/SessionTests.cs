@@ -123,6 +123,16 @@ public class SessionTests
         Assert.True(Game.Shown(Game.View + "PopViewVersionInformation"));
         Player.Tap(Game.View + "PopViewVersionInformation/TopDetails/BtnBack");
         Assert.False(Game.Shown(Game.View + "PopViewVersionInformation"));
+
+        // J10 from My: the policy pages, each closed with the back key.
+        foreach (var (button, page) in new[] { ("PrivacyPolicy", "PopViewPrivacyPolicy"), ("UserAgreement ", "PopViewUserAgreement") })
+        {
+            Player.Tap(My + "ImgBottom/" + button);
+            Assert.True(Game.Shown(Game.View + page));
+            Player.Back();
+            Assert.False(Game.Shown(Game.View + page));
+            Assert.True(Game.Shown(My + "ImgBottom"));
+        }
     }
 
     [Fact]
