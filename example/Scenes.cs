@@ -34,6 +34,11 @@ public static class Scenes
         });
         Player.RegisterScene("ChatScene", () =>
         {
+            // The camera is in the scene before the scripts' Awake looks for it.
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<TouchCameraCtrl>().target = null; // no orbit target in the scene: the script makes one
             var canvas = new GameObject("Canvas");
             // A screen-space canvas: centred on the screen, scaled to the 750-wide reference.
             canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
@@ -44,10 +49,6 @@ public static class Scenes
             reconnect.GetChild(0).gameObject.SetActive(false); // its overlay, hidden until the connection drops
             canvas.AddComponent<ChatSceneManager>();
             new GameObject("MapManage").AddComponent<MapManage>();
-            var camera = new GameObject("Main Camera");
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            camera.AddComponent<TouchCameraCtrl>().target = null; // no orbit target in the scene: the script makes one
             canvas.transform.Find("ChatRoomPanel/content/InputField").gameObject.AddComponent<SendTextBox>();
             // The banner list's cells sit under "ScrollView/Content", where ChatRoomDetailsPanel looks for them.
             var banners = canvas.transform.Find("ChatRoomDetailsPanel/BottomDetails/ScrollView");

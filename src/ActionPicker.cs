@@ -276,6 +276,7 @@ public class ActionPicker : MonoBehaviour
     /// </summary>
     public void ShowActionPicker()
     {
+        (transform.Find("SelectPanel") as RectTransform).DOKill(); // a slide-down still running
         (transform.Find("SelectPanel") as RectTransform).anchoredPosition = new Vector2(0, -600f);
         (transform.Find("SelectPanel") as RectTransform).DOAnchorPos(new Vector2(0, 0), .3f);
         gameObject.SetActive(true);

@@ -256,10 +256,12 @@ public class AdornPanel : MonoBehaviour
             toggles[i] = toggle;
         }
 
-        // When no entry matches the saved id, index stays 0 and the first model is sent to the
-        // server as the choice; an empty list would throw here.
+        // When no entry matches the saved id, index stays 0 and the first model becomes the choice,
+        // here and on the server; an empty list would throw here.
         if (!isFind)
         {
+            StaticData.modelId = skinDatas[index].id;
+            StaticData.modelKey = skinDatas[index].key;
             MainSceneNetManager.GetInstance().SendUpdateUser(4, skinDatas[index].id);
         }
 
@@ -441,7 +443,7 @@ public class AdornPanel : MonoBehaviour
         }
 
         rightBorder.DOLocalMoveX(target, 0.3f)
-            .SetEase(Ease.InQuad)
+            .SetEase(hideAnim)
             .OnComplete(() =>
             {
                 bottomMask.SetActive(false);
@@ -450,7 +452,7 @@ public class AdornPanel : MonoBehaviour
 
         if (modelTrans != null)
         {
-            modelTrans.DOLocalMove(modelPos, 0.3f).SetEase(Ease.InQuad);
+            modelTrans.DOLocalMove(modelPos, 0.3f).SetEase(hideAnim);
         }
     }
 

@@ -14,10 +14,11 @@ public class CameraShoot : MonoBehaviour
 
     /// <summary>
     /// Saved culling masks, written by ShowView and put back by HideView. Init calls HideView
-    /// first, so at that point both cameras get a mask of 0 until ShowView has run once.
+    /// first; masks are put back only once ShowView has saved them.
     /// </summary>
     int camCullingMask = 0;
     int camCullingMask1 = 0;
+    bool masksSaved;
     public void Init()
     {
         btnShoot = transform.Find("BottomBox/BtnShoot").GetComponent<Button>();
@@ -51,6 +52,7 @@ public class CameraShoot : MonoBehaviour
         if (mainCamera != null)
         {
             camCullingMask = mainCamera.cullingMask;
+            masksSaved = true;
             // 3DUI and UI layers are cleared on both cameras, so the photo holds only the 3D
             // scene.
             mainCamera.cullingMask &= ~(1 << LayerMask.NameToLayer("3DUI"));
@@ -75,7 +77,7 @@ public class CameraShoot : MonoBehaviour
     {
         Camera mainCamera = Camera.main;
         scnenFollw.SetActive(true);
-        if (mainCamera != null)
+        if (mainCamera != null && masksSaved)
         {
             mainCamera.cullingMask = camCullingMask;
             Transform pointerCamera = mainCamera.transform.Find("PointerCamera");

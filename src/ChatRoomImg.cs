@@ -42,7 +42,8 @@ public class ChatRoomImg : MonoBehaviour
         // pointCell[1] is the first dot.
         imageCell = content.GetComponentsInChildren<Transform>(true);
         pointCell = scrollPoint.GetComponentsInChildren<Transform>(true);
-        // The first move happens after 2 s, then every 5 s.
+        // The first move happens after 2 s, then every 5 s; a second Init restarts it.
+        CancelInvoke("MoveRight");
         InvokeRepeating("MoveRight", 2, 5);
     }
 
@@ -52,15 +53,14 @@ public class ChatRoomImg : MonoBehaviour
     private void MoveRight()
     {
             // Each step tweens content over 2 s to 668 further left per index. For example, index
-            // 2 targets x = -(position.x + 1336).
-            content.DOLocalMove(new Vector2(-(content.position.x + 668 * (index)), 0), 2);
-        if (index != 0)
-        {
-            pointCell[index].GetComponent<Image>().sprite = sprites[0];
-            pointCell[index].GetComponent<Image>().SetNativeSize();
-            pointCell[index + 1].GetComponent<Image>().sprite = sprites[1];
-            pointCell[index + 1].GetComponent<Image>().SetNativeSize();
-        }
-        index++;
+            // 2 targets x = -1336.
+            content.DOLocalMove(new Vector2(-668 * index, 0), 2);
+        // After the last banner the index wraps to 0, whose dot takes over from the last one.
+        int last = index == 0 ? pointCell.Length - 1 : index;
+        pointCell[last].GetComponent<Image>().sprite = sprites[0];
+        pointCell[last].GetComponent<Image>().SetNativeSize();
+        pointCell[index + 1].GetComponent<Image>().sprite = sprites[1];
+        pointCell[index + 1].GetComponent<Image>().SetNativeSize();
+        index = (index + 1) % (pointCell.Length - 1);
     }
 }

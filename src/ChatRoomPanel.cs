@@ -181,7 +181,7 @@ public class ChatRoomPanel : MonoBehaviour
     public bool RecallMessage(string msgId, string userId)
     {
         bool isSuccess = false;
-        for (int i = 0; i < infoList.Count; i++)
+        for (int i = 0; infoList != null && i < infoList.Count; i++)
         {
             GameObject item = infoList[i];
             string infoMsgId = item.GetComponent<CreateChatInfo>().messageId;
@@ -362,11 +362,12 @@ public class ChatRoomPanel : MonoBehaviour
         inputField.transform.Find("Image").gameObject.SetActive(false);  //是否显示录音中图标
         inputField.transform.Find("Placeholder").gameObject.SetActive(true);  //显示未录音文字
         inputField.transform.Find("Text").gameObject.SetActive(true);  //显示未录音文字
-        // Recordings shorter than voiceRecordMinTime are dropped without calling StopRecord, and
-        // timeVoice is not reset here.
+        // Recordings shorter than voiceRecordMinTime are stopped and dropped, and timeVoice is not
+        // reset here.
         if (timeVoice < voiceRecordMinTime)
         {
             Debug.LogWarning("语音过短");
+            phoneInput.StopRecord();
             return;
         }
         Debug.Log("StopRecordVoice");
@@ -377,9 +378,9 @@ public class ChatRoomPanel : MonoBehaviour
 
     public Sprite GetPlayerPic(int index)
     {
-        // Index is 1-based: index n returns PlayerPic[n-1]. The last entry is never returned,
-        // since index == Count gives null. Index 0 or below throws.
-        if (index >= PlayerPic.Count) return null;
+        // Index is 1-based: index n returns PlayerPic[n-1]; past Count gives null. Index 0 or
+        // below throws.
+        if (index > PlayerPic.Count) return null;
         else return PlayerPic[index-1];
     }
 
@@ -446,9 +447,9 @@ public class ChatRoomPanel : MonoBehaviour
         {
             go.transform.Find("TextAndBG/TextBG").gameObject.AddComponent<OnButtonPressed>();
             go.GetComponent<CreateChatInfo>().RegisterRecallEvent();
-            // Only own voice messages register the callback that stops other clips.
-            go.GetComponent<CreateChatInfo>().AddPlayAudioCallback(StopOtherAudio);
         }
+        // Every voice message stops the other clips when it plays.
+        go.GetComponent<CreateChatInfo>().AddPlayAudioCallback(StopOtherAudio);
         go.transform.SetParent(infoContent.transform);
         go.transform.localScale = isSelf ? new Vector3(-1, 1, 1) : Vector3.one;
         // Flips the duration text back, so under the mirrored parent it reads normally.
@@ -516,13 +517,13 @@ public class ChatRoomPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Sums the heights of up to 200 children. GetChild past the end throws, and the catch ends the
+    /// Sums the heights of all children. GetChild past the end throws, and the catch ends the
     /// loop.
     /// </summary>
     private float GetChildHightSum(Transform tr)
     {
         float sumHight = 0;
-        for (int i = 0; i < 200; i++)
+        for (int i = 0; i < tr.childCount; i++)
         {
             try
             {

@@ -93,8 +93,9 @@ public class ChatSceneManager : MonoBehaviour
         
         request.downloadHandler = new DownloadHandlerTexture();
         yield return request.SendWebRequest();
-        // The texture is assigned without checking the request result.
-        bg.texture = (request.downloadHandler as DownloadHandlerTexture).texture;
+        // A failed request leaves the background as it is.
+        if (!request.isNetworkError && !request.isHttpError)
+            bg.texture = (request.downloadHandler as DownloadHandlerTexture).texture;
         
         request.Dispose();
     }

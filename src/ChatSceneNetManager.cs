@@ -122,6 +122,7 @@ public class ChatSceneNetManager : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
+        if (NetMngr.GetSingleton() == null) return; // Awake registered nothing
         NetMngr
             .GetSingleton()
             .RemoveListener("user/userInfo");
@@ -183,6 +184,12 @@ public class ChatSceneNetManager : MonoBehaviour
         NetMngr
          .GetSingleton()
          .RemoveListener("<userIconResult>");
+        NetMngr
+         .GetSingleton()
+         .RemoveListener("other/modelList");
+        NetMngr
+        .GetSingleton()
+        .RemoveListener("<roomEndCountdown>");
     }
 
     /// <summary>

@@ -30,22 +30,15 @@ public class CommonPopBox : MonoBehaviour
     }
 
     /// <summary>
-    /// Callbacks are added with +=, not replaced, so calling this again on the same box makes one
-    /// click run every action added so far.
+    /// Callbacks are replaced, so calling this again on the same box runs only the new actions.
     /// </summary>
     public void SetTextAndCallback(string t1, string t2, string main, System.Action action_1, System.Action action_2)
     {
         text_1.text = t1;
         text_2.text = t2;
         mainText.text = main;
-        if(action_1 != null)
-        {
-            callBack_1 += action_1;
-        }
-        if(action_2 != null)
-        {
-            callBack_2 += action_2;
-        }
+        callBack_1 = action_1;
+        callBack_2 = action_2;
 
     }
 }

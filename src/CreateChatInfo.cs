@@ -185,6 +185,7 @@ public class CreateChatInfo : MonoBehaviour
         if (m_AudoSource.clip == null) return;
         m_AudoSource.Stop();
         isPlay = false;
+        time = timeRecord;
         if (m_CAniCtrl != null)
         {
             StopCoroutine(m_CAniCtrl);

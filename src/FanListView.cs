@@ -165,7 +165,8 @@ public class FanListView : MonoBehaviour
     public virtual void OnRemoveFan(Hashtable hashtable)
     {
         int index = GetFansDataIndex(hashtable["targetUserId"].ToString());
-        // If the id is not in the list the index is -1 and RemoveAt throws.
+        // An id no longer in the list (removed already, or the list reloaded) changes nothing.
+        if (index == -1) return;
         fansData.RemoveAt(index);
 
         // AddFansList removes this listener itself, so each request registers it again before
@@ -347,9 +348,10 @@ public class FanListView : MonoBehaviour
 
     void LoadFansList()
     {
-        // Page size 20: 40 rows gives page 3. 45 rows gives 45/20 + 2 = 4. Rows include the end
-        // marker, and a short last page jumps one page further.
-        int pageIndex = fansData.Count / pageMax + (fansData.Count % pageMax == 0 ? 1 : 2);
+        // Page size 20: 40 rows gives page 3. 45 rows gives 45/20 + 2 = 4. The end marker is not
+        // a row, and a short last page jumps one page further.
+        int rows = fansData.Count - (fansData.Count > 0 && fansData[fansData.Count - 1].isEnd ? 1 : 0);
+        int pageIndex = rows / pageMax + (rows % pageMax == 0 ? 1 : 2);
         Debug.Log("加载第 " + pageIndex + "页");
 
         NetMngr.GetSingleton().AddListener("user/userFans", AddFansList);

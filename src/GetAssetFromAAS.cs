@@ -119,6 +119,7 @@ public static class GetAssetFromAAS
             // Result is the number of bytes still to download; 0 means everything is already
             // cached.
             callback?.Invoke(data.Result);
+            Addressables.Release(data);
         };
     }
 

@@ -231,10 +231,12 @@ public class HeadCamPanel: MonoBehaviour
 
     private void OnShootBtnClick()
     {
-        // The texture read here is the cropped frame from the last Update; context.head shares
-        // that same object.
+        // The texture read here is the cropped frame from the last Update; it goes to context.head,
+        // and the preview makes a new one. Before the first frame there is nothing to shoot.
         Texture2D img = rawImage.texture as Texture2D;
+        if (img == null) return;
         context.head = img;
+        rawImage.texture = null;
         MainSceneManager.GetSingleton().WWWPostFileToServer(img.EncodeToJPG(),
             NetMngr.GetSingleton().http + "/kl/app/upload", "file",
             DateTime.Now.Ticks+".jpg", "image/jpg", context.SetImageHead);

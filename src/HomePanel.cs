@@ -31,7 +31,7 @@ public class HomePanel : MonoBehaviour
     bool isUpdateList;
     bool isResetList;
     float updateInterval = 5f;
-    List<RoomLabel> roomList;
+    List<RoomLabel> roomList = new List<RoomLabel>();
     class RoomLabel
     {
         public bool isEnd;

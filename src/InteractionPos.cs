@@ -28,6 +28,7 @@ public class InteractionPos : MonoBehaviour
           {
                m_IsHavePlayer = value;
                m_BtnTip.gameObject.SetActive(!value);
+               if (!value && fadeDo == null) m_ImgTip.DOFade(1f, .3f); // back from a finished fade-out
           }
      }
      [SerializeField] private Transform m_UICanvas;

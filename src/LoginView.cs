@@ -145,7 +145,9 @@ public class LoginView : MonoBehaviour
             }
             else
             {
-                genderPanel.backPanel.ShowPanel();
+                // The back panel is the verification panel: shown through ShowView, its new code
+                // gets a countdown.
+                ShowView(LoginViewType.VerificationPanel);
             }
         });
 
@@ -504,6 +506,7 @@ public class LoginView : MonoBehaviour
     private void SaveVisualize()
     {
         Debug.Log("保存模型");
+        if (modelList == null || currentModelIndex == -1) return; // the list has not come yet
         Dictionary<string, object> event_value = new Dictionary<string, object>();
         event_value.Add("模型Id", modelList[currentModelIndex].id);
 
@@ -650,13 +653,18 @@ public class LoginView : MonoBehaviour
     public void SendGenderSeletdComplete(Hashtable hashtable)
     {
         // The flag keeps stray update replies from opening the model screen. The verification
-        // callback also sets it and calls this with null when the gender is already known, so the
-        // hashtable is never read here.
+        // callback also sets it and calls this with null when the gender is already known; a
+        // refused update shows the server's message instead.
         if (!isGenderSeletdComplete)
         {
             return;
         }
         isGenderSeletdComplete = false;
+        if (hashtable != null && !(bool)hashtable["success"])
+        {
+            MainSceneManager.GetSingleton().commonPop.ShowPanel(hashtable["message"].ToString());
+            return;
+        }
 
         Debug.Log(genderPanel.panel.name);
         ShowView(LoginViewType.VisualizePanel, genderPanel);
@@ -826,6 +834,11 @@ public class LoginView : MonoBehaviour
             {
                 visualizePanel.backPanel.ShowPanel();
             }
+            return;
+        }
+        if (genderPanel.panel.activeSelf)
+        {
+            genderPanel.btnBack.onClick.Invoke();
             return;
         }
         if (verificationPanel.panel.activeSelf)

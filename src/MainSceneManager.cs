@@ -370,11 +370,12 @@ public class MainSceneManager : MonoBehaviour
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("上传失败" + www.error);
+                // A failed upload reaches the action as a failed reply.
+                action(MiniJSON.jsonEncode(new Hashtable { { "success", false }, { "message", "上传失败" + www.error } }));
             }
             else
             {
                 Debug.Log("上传成功" + www.text.ToString());
-                // The action runs only on success. A failed upload is only logged.
                 action(www.text.ToString());
             }
         }
@@ -594,6 +595,7 @@ public class MainSceneManager : MonoBehaviour
         {
             Debug.Log("下载失败");
         }
+        webRequest.Dispose();
     }
     //添加到本地硬盘
     public void AddTextureToTemp(string url, Texture2D t2d)
@@ -710,7 +712,7 @@ public class MainSceneManager : MonoBehaviour
         webRequest.downloadHandler = tex;
         yield return webRequest.SendWebRequest();
 
-        if (!webRequest.isNetworkError)
+        if (!webRequest.isNetworkError && !webRequest.isHttpError)
         {
             Debug.Log("下载完成");
             callback?.Invoke(tex.texture);
@@ -719,6 +721,7 @@ public class MainSceneManager : MonoBehaviour
         {
             Debug.Log("下载失败");
         }
+        webRequest.Dispose();
     }
 
     private void Update()

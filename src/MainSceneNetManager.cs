@@ -157,6 +157,7 @@ public class MainSceneNetManager : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
+        if (NetMngr.GetSingleton() == null) return; // Start registered nothing
         NetMngr.GetSingleton().RemoveListener(InterfaceChatScene.FOLLOW_USER);
         NetMngr.GetSingleton().RemoveListener(InterfaceChatScene.GET_USER_INFO);
         NetMngr.GetSingleton().RemoveListener(InterfaceChatScene.GET_MODEL_LIST);
@@ -302,7 +303,7 @@ public class MainSceneNetManager : MonoBehaviour
         {
             NetReconnect.IsLogin = true;
             Hashtable result = hashtable["result"] as Hashtable;
-            // openConsole is null-checked here but not in the token-login reply.
+            // openConsole is optional in both login replies.
             if (result["openConsole"] != null && result["openConsole"].ToString() == "1")
             {
                 NetMngr.GetSingleton().OpenConsole();
@@ -324,7 +325,7 @@ public class MainSceneNetManager : MonoBehaviour
         {
             NetReconnect.IsLogin = true;
             Hashtable result = hashtable["result"] as Hashtable;
-            if (result["openConsole"].ToString() == "1")
+            if (result["openConsole"] != null && result["openConsole"].ToString() == "1")
             {
                 NetMngr.GetSingleton().OpenConsole();
             }

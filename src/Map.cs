@@ -46,7 +46,7 @@ public class Map : MonoBehaviour
 	}
 	void SysPos()
 	{
-		if (m_ActSysPos != null)
+		if (m_ActSysPos == null)
 		{
 			return;
 		}

@@ -359,6 +359,8 @@ public class MapManage : MonoBehaviour
     /// </summary>
     public void RemovePlayer(string id)
     {
+        // A player who leaves before the map opens is dropped from the queue.
+        if (preloadPlayerDataList != null) preloadPlayerDataList.RemoveAll(p => p.id == id);
         string posId;
         if (m_CharacterManage.UnloadPlayer(id, out posId))
         {
@@ -503,6 +505,7 @@ public class MapManage : MonoBehaviour
         ResetCamearToForward(target);
         yield return new WaitForSeconds(0.5f);
         target.transform.SetParent(parent);
+        Destroy(posObj);
         anim.applyRootMotion = true;
     }
     /// <summary>

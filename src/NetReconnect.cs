@@ -30,6 +30,7 @@ public class NetReconnect : MonoBehaviour
         NetMngr.GetSingleton().OnNetDown += NetDown;
         NetMngr.GetSingleton().OnConnect += NetConnect;
         Debug.Log("添加断线重连的监听");
+        if (resumeMissed) NetMngr.GetSingleton().ReInit();
     }
     private void NetDown()
     {
@@ -93,15 +94,18 @@ public class NetReconnect : MonoBehaviour
     }
     void OnDestroy()
     {
+        if (NetMngr.GetSingleton() == null) return; // AddNetList subscribed nothing
         NetMngr.GetSingleton().OnNetDown -= NetDown;
         NetMngr.GetSingleton().OnConnect -= NetConnect;
     }
+    bool resumeMissed; // a resume that came before NetMngr: AddNetList connects
     /// <summary>
     /// The socket is closed when the app goes to the background and set up again when it comes
     /// back. The second call also runs once at startup, as the log notes.
     /// </summary>
     void OnApplicationPause(bool pause)
     {
+        if (NetMngr.GetSingleton() == null) { resumeMissed = !pause; return; }
         if (pause)
         {//切后台
             Debug.Log("切换到后台时执行");

@@ -281,9 +281,8 @@ public class PersonalCenter : MonoBehaviour
     void OnClickBtnChangeHead()
     {
         Debug.Log("点击了头像");
-        // The picker is limited to "image/png", but the extension check below also accepts jpg and
-        // jpeg.
-        NativeGallery.GetImageFromGallery(SendImageHead, "选择照片", "image/png");
+        // The picker offers every image type; the extension check below accepts png, jpg and jpeg.
+        NativeGallery.GetImageFromGallery(SendImageHead, "选择照片", "image/*");
     }
 
     void SendImageHead(string path)
@@ -325,7 +324,9 @@ public class PersonalCenter : MonoBehaviour
         // decoded image.
         Texture2D texture = new Texture2D(100, 100);
         texture.LoadImage(textureBytes);
-        return SizeComperssion(texture, size).EncodeToJPG();
+        byte[] jpg = SizeComperssion(texture, size).EncodeToJPG();
+        Destroy(texture);
+        return jpg;
     }
     /// <summary>
     /// 压缩图片

@@ -133,6 +133,7 @@ public class PhotoFilter : MonoBehaviour
         }
 
         RenderTexture.active = null;
+        Destroy(rt);
         // The filtered result goes to the share panel's image. The panel switch waits for the grow
         // tween to finish.
         ChatSceneManager.GetSingleton().m_SharePhotosPanel.GetPhotoImg().sprite = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), new Vector2(0.5f, 0.5f));

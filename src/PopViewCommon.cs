@@ -33,12 +33,13 @@ public class PopViewCommon : MonoBehaviour
     //关闭panel
     public void HidePanel()
     {
-        // The callback runs before the popup hides, and it may open other panels.
-        if (hideCallback != null)
-        {
-            hideCallback();
-        }
+        // The callback runs after the popup hides, so it may open other panels or this popup again.
+        Action callback = hideCallback;
         gameObject.SetActive(false);
         hideCallback = null;
+        if (callback != null)
+        {
+            callback();
+        }
     }
 }

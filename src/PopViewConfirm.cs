@@ -23,11 +23,13 @@ public class PopViewConfirm : MonoBehaviour
         btnCanel.onClick.AddListener(HidePopup);
         btnSure.onClick.AddListener(() =>
         {
-            // The callback runs before the popup hides and is then cleared, so one confirmation
-            // fires it only once; cancelling keeps it until the next ShowPopup replaces it.
-            sureCallback?.Invoke();
+            // The callback is cleared and the popup hidden before it runs, so one confirmation fires
+            // it only once and it may open this popup again; cancelling keeps it until the next
+            // ShowPopup replaces it.
+            Action callback = sureCallback;
             HidePopup();
             sureCallback = null;
+            callback?.Invoke();
         });
 
         gameObject.SetActive(false);

@@ -81,6 +81,7 @@ public class SelectPlayer : MonoBehaviour
 
     private void SetTexture(Texture2D t2d, RawImage image)
     {
+        if (image == null) return; // the cell was destroyed by HideView
         Debug.Log(image);
         Debug.Log(image.name);
         image.texture = t2d;

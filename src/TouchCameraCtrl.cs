@@ -59,6 +59,11 @@ public class TouchCameraCtrl : MonoBehaviour
         target.position = lookPos;
         transform.position = pos;
         transform.LookAt(lookPos);
+        // The orbit starts again from the new pose.
+        desiredDistance = currentDistance = Vector3.Distance(pos, lookPos);
+        xDeg = transform.eulerAngles.y;
+        yDeg = transform.eulerAngles.x > 180 ? transform.eulerAngles.x - 360 : transform.eulerAngles.x;
+        targetOffset = Vector3.zero;
     }
 
     public void Init()

@@ -57,10 +57,14 @@ public class ClassesTests
         cache.LoadTextureToUrl("http://127.0.0.1:1/p50", t => called = true); // no file, no server
         Assert.Equal(77, File.ReadAllLines(index).Length);
 
+        bool missing = false;
+        cache.LoadTextureToUrl(Game.Server.HttpBase + "/img/none.png", t => missing = true); // an HTTP 404
         string url = Picture(4, 5);
         cache.LoadTextureToUrl(url, t => fromNet = t);
         Game.Until(() => fromNet != null);
-        Assert.False(called);
+        Player.Wait(1);
+        Assert.False(called || missing);
+        Assert.Equal(78, File.ReadAllLines(index).Length);
         var entry = File.ReadAllLines(index).Select(l => (Hashtable)MiniJSON.jsonDecode(l)).Single(h => (string)h["url"] == url);
         Assert.True(File.Exists((string)entry["localPath"]));
         Assert.Equal((4, 5), (fromNet.width, fromNet.height));

@@ -1,5 +1,6 @@
 // Boots the scenes through the example's registration against the game-server stand-in, in-process.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -58,4 +59,14 @@ public static class Game
     public static bool Shown(string path) => Player.Find(path) is GameObject g && g.activeInHierarchy;
     public static string Text(string path) => Player.Find(path).GetComponent<UnityEngine.UI.Text>().text;
     public static void Until(Func<bool> cond, float seconds = 10) => Assert.True(Player.StepUntil(cond, seconds));
+
+    // The exceptions the scripts log while the steps run.
+    public static List<string> Exceptions(Action steps)
+    {
+        var log = new List<string>();
+        Player.Log = line => { if (line.StartsWith("[exception]")) log.Add(line); };
+        try { steps(); }
+        finally { Player.Log = Console.WriteLine; }
+        return log;
+    }
 }

@@ -131,6 +131,16 @@ public class HomeTests
     }
 
     [Fact]
+    public void Adorn_ASavedModelNotInTheListFallsBackToTheFirst()
+    {
+        LoginHome();
+        StaticData.modelId = "gone";
+        Player.Tap(Home + "HomeBorder/BottomBox/Adorn");
+        Game.Until(() => Model() == "defaultMale(Clone)" && Game.Server.Command("users").Contains("小美 model=baseMale0"));
+        Assert.Equal(("baseMale0", "defaultMale"), (StaticData.modelId, StaticData.modelKey));
+    }
+
+    [Fact]
     public void J16_MyShowsProfileAndReviewMask()
     {
         OpenMy();
@@ -181,6 +191,8 @@ public class HomeTests
         Player.Tap(Home + "CameraPanel/BottomBox/BtnShoot");
         Assert.False(Game.Shown(Home + "CameraPanel"));
         Game.Until(() => Mask);
+        // The shot is the head's own: the preview draws its frames elsewhere.
+        Assert.NotSame(Game.Find(Home + "CameraPanel/ImgContent/RawImage").GetComponent<RawImage>().texture, Head);
         Game.Until(() => !Mask);
 
         Player.Tap(Top + "GameObjectHead/BtnChangeHead");

@@ -36,6 +36,7 @@ public class PhotoTests
         Camera main = Camera.main;
         Camera pointer = main.transform.Find("PointerCamera").GetComponent<Camera>();
         int before = main.cullingMask, beforePointer = pointer.cullingMask;
+        Assert.Equal((-1, -1), (before, beforePointer)); // as the scene set them: the closed panel leaves them alone
         int ui = 1 << LayerMask.NameToLayer("UI") | 1 << LayerMask.NameToLayer("3DUI");
         Action[] closes = { () => Player.Tap(Camera_ + "Top/BtnBack"), () => Player.Tap(Camera_ + "BottomBox/BtnCanel"), Player.Back };
         foreach (Action close in closes)

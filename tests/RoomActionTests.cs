@@ -127,6 +127,20 @@ public class RoomActionTests
     }
 
     [Fact]
+    public void SomeoneWhoLeavesWhileTheMapLoadsIsNotPlaced()
+    {
+        Game.Boot();
+        Game.Login();
+        Game.Until(() => Game.Shown(Game.Room1));
+        Player.Tap(Game.Room1);
+        Game.Until(() => MapManage.GetInstance()?.preloadPlayerDataList?.Count == 2);
+        Game.Server.Command("as 900002 room/quitRoom");
+        Game.Until(() => MapManage.GetInstance().m_NowMap != null && Avatar("900001") != null);
+        Player.Wait(1);
+        Assert.Null(Avatar("900002"));
+    }
+
+    [Fact]
     public void J34_ChatHeadOpensTheProfileWithFollowAndLike()
     {
         EnterRoom();
@@ -163,6 +177,9 @@ public class RoomActionTests
     {
         EnterRoom();
         Player.Tap(Room + "BoxTop/BtnReturn");
+        // Pulled up before the first page comes: the list asks for page 1.
+        Game.Until(() => Game.Shown(Game.View + "HomeView/HomePanel"));
+        Assert.Empty(Game.Exceptions(() => Player.Drag(Game.View + "HomeView/HomePanel/Scroll View", 0, 1000)));
         ToHome();
         Assert.Equal(1, StaticData.quitRoom);
         Assert.DoesNotContain("900001@", Rooms);

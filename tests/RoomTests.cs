@@ -36,6 +36,9 @@ public class RoomTests
         Game.Until(() => MapManage.GetInstance().m_CharacterManage.GetCharacterOfUID("900003").PosId == "4");
         Player.Wait(1);
         Assert.NotEqual(at, icon.localPosition);
+        // The camera orbits the new point from 3.5 in front of it.
+        var orbit = Camera.main.GetComponent<TouchCameraCtrl>();
+        Assert.Equal(3.5f, Vector3.Distance(orbit.transform.position, orbit.target.position), 2);
         Assert.Null(Game.Find("Canvas/BG"));
         Game.Until(() => ChatSceneManager.GetSingleton().bg.texture != null);
     }
@@ -111,6 +114,7 @@ public class RoomTests
         Assert.False(Game.Shown(Input + "InputField/Image"));
         Player.Wait(1);
         Assert.Equal(rows, RowCount);
+        Assert.Equal(0, Microphone.GetPosition(null)); // the microphone is off
     }
 
     [Fact]
@@ -166,6 +170,23 @@ public class RoomTests
         Game.Until(() => Row(1).name == "WithDrawMessage(Clone)");
         Assert.Equal("小美 撤回了一条消息", Row(1).Find("Text").GetComponent<Text>().text);
         Assert.Equal(new[] { "一", "三" }, new[] { 0, 2 }.Select(i => Row(i).Find("TextAndBG/Text").GetComponent<Text>().text));
+    }
+
+    [Fact]
+    public void Recall_OfAMessageSentBeforeIJoinedChangesNothing()
+    {
+        Game.Boot();
+        Game.Login("13900000003");
+        string msgId = (string)Newtonsoft.Json.Linq.JObject.Parse(Game.Server.Command("as 900001 room/sendMsg [\"早\"]"))["result"]["msgId"];
+        Game.Until(() => Game.Shown(Game.Room1));
+        Player.Tap(Game.Room1);
+        Game.Until(() => MapManage.GetInstance()?.m_NowMap != null);
+        Assert.Empty(Game.Exceptions(() =>
+        {
+            Game.Server.Command("as 900001 room/withdrawMsg [\"" + msgId + "\"]");
+            Player.Wait(0.5f);
+        }));
+        Assert.Equal(0, RowCount);
     }
 
     [Fact]

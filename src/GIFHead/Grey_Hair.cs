@@ -46,21 +46,24 @@ namespace GIFHead
             if (isGif)
             {
                 // The first frame is shown on its own first, so something appears while the rest
-                // load.
-                LoadTexture.GetSingleton().LoadWWWTextureInDic(headArr[0], (t2d) =>
+                // load; a failed first frame still loads the rest. A newer SetInfo drops it.
+                System.Action<Texture> showFirst = (t2d) =>
                 {
+                    if (this.headArr != headArr) return;
                     m_RIHead.texture = t2d;
                     LoadArrHead(headArr, (arrTexture) =>
                     {
                         m_LoadMask.SetActive(false);
                         PlayGif(arrTexture, fps);
                     });
-                });
+                };
+                LoadTexture.GetSingleton().LoadWWWTextureInDic(headArr[0], showFirst, (errMsg) => showFirst(null));
             }
             else
             {
                 LoadTexture.GetSingleton().LoadWWWTextureInDic(headArr[0], (t2d) =>
                 {
+                    if (this.headArr != headArr) return;
                     m_RIHead.texture = t2d;
                     m_LoadMask.SetActive(false);
                 });

@@ -295,11 +295,15 @@ public partial class GameServer
         PushRoom(r, "<userQuitRoom>", new JObject { ["id"] = u.Id, ["name"] = NameOf(u) });
     }
 
-    JObject LoginResult(User u) => new JObject
+    JObject LoginResult(User u)
     {
-        ["userId"] = u.Id, ["token"] = u.Token, ["phone"] = u.Phone, ["modelId"] = (string)UserModel(u)["id"],
-        ["name"] = NameOf(u), ["openConsole"] = u.OpenConsole ? 1 : 0,
-    };
+        var result = new JObject
+        {
+            ["userId"] = u.Id, ["token"] = u.Token, ["phone"] = u.Phone, ["modelId"] = (string)UserModel(u)["id"], ["name"] = NameOf(u),
+        };
+        if (u.OpenConsole) result["openConsole"] = 1; // the flag is sent to console users only
+        return result;
+    }
 
     // ---- login ----
 

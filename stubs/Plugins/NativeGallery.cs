@@ -9,6 +9,9 @@ public static class NativeGallery
     {
         string path = Player.PickedFile;
         Player.PickedFile = null;
+        // The gallery offers only files of the asked type ("image/*": every image).
+        string type = "image/" + System.IO.Path.GetExtension(path ?? "").TrimStart('.').ToLowerInvariant().Replace("jpg", "jpeg");
+        if (mime != "image/*" && mime != type) path = null;
         Debug.Log("NativeGallery: " + title + " (" + mime + ") -> " + (path ?? "cancelled"));
         callback(path);
     }

@@ -131,5 +131,6 @@ namespace UnityEngine.AddressableAssets
         }
 
         public static void Release(AsyncOperationHandle handle) => handle.op?.Release();
+        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) => handle.op?.Release();
     }
 }
