@@ -81,6 +81,18 @@ public class RoomActionTests
     }
 
     [Fact]
+    public void AnAnimatedIconWhoseFirstFrameFailsStillPlaysTheRest()
+    {
+        EnterRoom();
+        string frame = Game.Server.HttpBase + "/img/action/wave0.png";
+        var models = new ArrayList { new Hashtable { ["id"] = "a", ["name"] = "a", ["type"] = 0, ["icon"] = "none.png," + frame, ["key"] = "k" } };
+        ChatSceneManager.GetSingleton().m_ActionPicker.SetData(new Hashtable { ["models"] = models });
+        Player.Tap(Motion);
+        Transform icon = Game.Find(Picker + "ActionPanel/All/Viewport/Content").transform.GetChild(0);
+        Game.Until(() => !icon.Find("Mask").gameObject.activeSelf && icon.GetComponent<RawImage>().texture != null);
+    }
+
+    [Fact]
     public void J32_TappingAFreePointMovesMyAvatarThereAndTheCameraFollows()
     {
         EnterRoom();
