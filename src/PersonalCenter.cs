@@ -354,7 +354,7 @@ public class PersonalCenter : MonoBehaviour
         }
         //获取尺寸
         Debug.Log(scale);
-        Texture2D target = new Texture2D((int)Mathf.RoundToInt((float)texture.width * scale), (int)Mathf.RoundToInt((float)texture.height * scale));
+        Texture2D target = new Texture2D(Mathf.RoundToInt(texture.width * scale), Mathf.RoundToInt(texture.height * scale));
         Debug.Log(target.width + " " + target.height);
         for (int wY = 0; wY < target.width; wY++)
         {
@@ -363,8 +363,8 @@ public class PersonalCenter : MonoBehaviour
                 // Nearest-neighbour sampling. The source coordinate is the target coordinate
                 // divided by scale, clamped to the last pixel so rounding cannot index past the
                 // edge.
-                int wX = Mathf.RoundToInt((float)wY / scale);
-                int hX = Mathf.RoundToInt((float)hY / scale);
+                int wX = Mathf.RoundToInt(wY / scale);
+                int hX = Mathf.RoundToInt(hY / scale);
                 wX = wX >= texture.width ? texture.width - 1 : wX;
                 hX = hX >= texture.height ? texture.height - 1 : hX;
                 UnityEngine.Color color = texture.GetPixel(wX, hX);

@@ -69,7 +69,7 @@ public class UserDisplayView : MonoBehaviour
             event_.Add("被取消关注用户Id",userId);
             TalkingDataPlugin.TrackEventWithParameters("关注用户", "用户展示页面", event_);
 
-            MainSceneNetManager.GetInstance().SendFollowUser(userId, (int)1, 0, 0);
+            MainSceneNetManager.GetInstance().SendFollowUser(userId, 1, 0, 0);
         }else{
             var event_ = new Dictionary<string,object>();
             event_.Add("类型","关注");
@@ -77,7 +77,7 @@ public class UserDisplayView : MonoBehaviour
             event_.Add("被关注用户Id",userId);
             TalkingDataPlugin.TrackEventWithParameters("关注用户", "用户展示页面", event_);
 
-            MainSceneNetManager.GetInstance().SendFollowUser(userId, (int)0, 0, 0);
+            MainSceneNetManager.GetInstance().SendFollowUser(userId, 0, 0, 0);
         }
     }
 
@@ -94,7 +94,7 @@ public class UserDisplayView : MonoBehaviour
             event_.Add("被取消点赞用户Id", userId);
             TalkingDataPlugin.TrackEventWithParameters("点赞用户", "用户展示页面", event_);
 
-            MainSceneNetManager.GetInstance().SendFollowUser(userId, (int)4, 0, 0);
+            MainSceneNetManager.GetInstance().SendFollowUser(userId, 4, 0, 0);
         }else{
             var event_ = new Dictionary<string, object>();
             event_.Add("类型", "点赞");
@@ -102,7 +102,7 @@ public class UserDisplayView : MonoBehaviour
             event_.Add("被点赞用户Id", userId);
             TalkingDataPlugin.TrackEventWithParameters("点赞用户", "用户展示页面", event_);
 
-            MainSceneNetManager.GetInstance().SendFollowUser(userId, (int)3, 0, 0);
+            MainSceneNetManager.GetInstance().SendFollowUser(userId, 3, 0, 0);
         }
     }
 
