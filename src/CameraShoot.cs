@@ -113,12 +113,12 @@ public class CameraShoot : MonoBehaviour
         captureCamera.targetTexture = null;
         RenderTexture.active = null;
         Destroy(tempRT);
-        Image near = ChatSceneManager.GetSingleton().m_PhotoFilter.GetPhotoImage();
+        Image photoImage = ChatSceneManager.GetSingleton().m_PhotoFilter.GetPhotoImage();
         // The full frame is cropped to the photo Image's aspect ratio and then freed. The sprite
         // keeps only the cropped copy.
-        var newTexture = GetTexture(near, image);
+        var newTexture = GetTexture(photoImage, image);
         Destroy(image);
-        near.sprite = Sprite.Create(newTexture, new Rect(0, 0, newTexture.width, newTexture.height), new Vector2(0.5f, 0.5f));
+        photoImage.sprite = Sprite.Create(newTexture, new Rect(0, 0, newTexture.width, newTexture.height), new Vector2(0.5f, 0.5f));
     }
 
     

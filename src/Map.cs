@@ -110,13 +110,13 @@ public class Map : MonoBehaviour
 				specialPointDataList.Add(pointData);
 			}
 
-			JSONObject jsonSpecial = json["sceneAnimInfo"];
-			for (int i = 0; i < jsonSpecial.Count; i++)
+			JSONObject jsonSceneAnim = json["sceneAnimInfo"];
+			for (int i = 0; i < jsonSceneAnim.Count; i++)
 			{
 				SpecialPointAndSceneAnimData animData = new SpecialPointAndSceneAnimData();
-				animData.name = jsonSpecial[i]["name"].str;
-				animData.stopAnim = jsonSpecial[i]["stopAnim"].str;
-				animData.anim = jsonSpecial[i]["anim"].str;
+				animData.name = jsonSceneAnim[i]["name"].str;
+				animData.stopAnim = jsonSceneAnim[i]["stopAnim"].str;
+				animData.anim = jsonSceneAnim[i]["anim"].str;
 				sceneAnimDataList.Add(animData);
 			}
 
@@ -143,7 +143,7 @@ public class Map : MonoBehaviour
 				string posName = "";
 				// Map points take position and rotation from JSON under "AllPos"; any other type
 				// reads "pos" as a special-point name and snaps onto its "POIPos" child.
-				if ((int)posType == (int)PosType.Map)
+				if (posType == PosType.Map)
 				{
 					Vector3 pos = new Vector3(jsonPos["x"].f, jsonPos["y"].f, jsonPos["z"].f);
 					Vector3 rotate = new Vector3(jsonRotate["x"].f, jsonRotate["y"].f, jsonRotate["z"].f);
